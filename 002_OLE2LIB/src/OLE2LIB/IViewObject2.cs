@@ -1,5 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
+using RECT = MilaLio.RECT;
 
 namespace OLE2LIB;
 

@@ -2435,6 +2435,7 @@ namespace MilaLio.Controls
                             dt2.Columns.Remove(dataGridView.Columns[kk].Name);
                         }
                     }
+                    File.WriteAllText(FileName, Newtonsoft.Json.JsonConvert.SerializeObject(dt2, Newtonsoft.Json.Formatting.Indented));
                 }
             }
             catch (System.Exception ex1)
