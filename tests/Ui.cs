@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Runs a test's body on an STA thread with its own message loop, and closes the modal
+    /// dialogs (message boxes, save dialogs) that the code under test opens.
+    /// </summary>
+    public static class Ui
+    {
+        static Ui()
+        {
+            MilaLio.Stdlib.Tool.InitializeMilaLio();
+        }
+
+        public static void Init()
+        {
+        }
+
+        public static void Run(Action body)
+        {
+            Exception error = null;
+            Thread thread = new Thread(() =>
+            {
+                try { body(); }
+                catch (Exception ex) { error = ex; }
+                finally
+                {
+                    foreach (Form f in new List<Form>(Application.OpenForms.Cast())) f.Dispose();
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            if (!thread.Join(TimeSpan.FromSeconds(60))) throw new TimeoutException("UI test did not end");
+            if (error != null) throw new Exception(error.Message, error);
+        }
+
+        static IEnumerable<Form> Cast(this FormCollection forms)
+        {
+            foreach (Form f in forms) yield return f;
+        }
+
+        /// <summary>
+        /// While a modal loop runs, hands each newly opened modal form to answer, which closes it.
+        /// </summary>
+        public static System.Windows.Forms.Timer Answer(Action<Form> answer)
+        {
+            var seen = new HashSet<Form>();
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in new List<Form>(Application.OpenForms.Cast()))
+                {
+                    if (f.Modal && f.Visible && seen.Add(f)) answer(f);
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        /// <summary>Closes every modal form that opens while the action runs; returns how many.</summary>
+        public static int Dismissing(Action action)
+        {
+            int n = 0;
+            using (var timer = Answer(f => { n++; f.Close(); }))
+            {
+                action();
+            }
+            return n;
+        }
+
+        public static Control Find(Control parent, string name)
+        {
+            return parent.Controls.Find(name, true)[0];
+        }
+
+        public static string TempDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+    }
+}
