@@ -65,6 +65,40 @@ namespace Tests
             return timer;
         }
 
+        /// <summary>
+        /// Answers every modal form that opens while the action runs: a save dialog gets text as its
+        /// file name, an input box gets it as its entry (OK), others are closed. Returns how many.
+        /// </summary>
+        public static int Replying(string text, Action action)
+        {
+            int n = 0;
+            using (var timer = Answer(f => { n++; Reply(f, text); }))
+            {
+                action();
+            }
+            return n;
+        }
+
+        static void Reply(Form f, string text)
+        {
+            foreach (Control c in f.Controls)
+            {
+                if (c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown && text != null)
+                {
+                    c.Text = text;
+                    foreach (Control b in f.Controls) if (b is Button && b.Text == "Save") ((Button)b).PerformClick();
+                    return;
+                }
+                if (c is TextBox && f.AcceptButton != null && text != null)
+                {
+                    c.Text = text;
+                    ((Button)f.AcceptButton).PerformClick();
+                    return;
+                }
+            }
+            f.Close();
+        }
+
         /// <summary>Closes every modal form that opens while the action runs; returns how many.</summary>
         public static int Dismissing(Action action)
         {

@@ -425,6 +425,7 @@ namespace MilaLio.Controls
         {
             dataGridView.RowPostPaint += new DataGridViewRowPostPaintEventHandler(dataGridView_RowPostPaint);
             dataGridView.DataError += new DataGridViewDataErrorEventHandler(DataGridView_DataError);
+            dataGridView.CellMouseClick += new DataGridViewCellMouseEventHandler(dataGridView_CellMouseClick);
             dataGridView.RowContextMenuStripNeeded += new DataGridViewRowContextMenuStripNeededEventHandler(dataGridView_RowContextMenuStripNeeded);
             dataGridView.CellContextMenuStripNeeded += new DataGridViewCellContextMenuStripNeededEventHandler(dataGridView_CellContextMenuStripNeeded);
         }
@@ -2338,6 +2339,7 @@ namespace MilaLio.Controls
                     objStreamRead.Write("\r\n");
                     foreach (DataGridViewRow row in dataGridView.Rows)
                     {
+                        if (!row.IsNewRow)
                         {
                             for (int kk = 0; kk < colMax; kk++)
                             {
@@ -2614,8 +2616,6 @@ namespace MilaLio.Controls
             column.SortMode = DataGridViewColumnSortMode.Automatic;
             column.DataPropertyName = ColumnName;
             column.AutoSizeMode = DataGridViewAutoSizeColumnMode.NotSet;
-            column.LinkBehavior = System.Windows.Forms.LinkBehavior.SystemDefault;
-            column.LinkBehavior = System.Windows.Forms.LinkBehavior.HoverUnderline;
             column.TrackVisitedState = true;
 
             if (dataGridView.Columns[ColumnName].Index >= 0)
@@ -2624,6 +2624,9 @@ namespace MilaLio.Controls
                 // removed, so it takes the same place. The Name is set only after the removal to
                 // avoid two columns with the same name.
                 dataGridView.Columns.Insert(dataGridView.Columns[ColumnName].Index, column);
+                // Set once the column is in the grid: Mono's setter updates the grid's cells.
+                column.LinkBehavior = System.Windows.Forms.LinkBehavior.SystemDefault;
+                column.LinkBehavior = System.Windows.Forms.LinkBehavior.HoverUnderline;
                 dataGridView.Columns.Remove(ColumnName);
                 column.Name = ColumnName;
             }
