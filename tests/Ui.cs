@@ -110,6 +110,31 @@ namespace Tests
             return n;
         }
 
+        /// <summary>
+        /// Runs the action with the program's appSettings replaced by these (key, value, ...).
+        /// </summary>
+        public static void WithAppSettings(Action action, params string[] pairs)
+        {
+            var settings = new System.Collections.Specialized.NameValueCollection();
+            for (int i = 0; i < pairs.Length; i += 2) settings[pairs[i]] = pairs[i + 1];
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+            var field = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", flags);
+            System.Configuration.ConfigurationManager.AppSettings.ToString();
+            var inner = (System.Configuration.Internal.IInternalConfigSystem)field.GetValue(null);
+            field.SetValue(null, new AppSettingsConfig { Inner = inner, Settings = settings });
+            try { action(); }
+            finally { field.SetValue(null, inner); }
+        }
+
+        sealed class AppSettingsConfig : System.Configuration.Internal.IInternalConfigSystem
+        {
+            public System.Configuration.Internal.IInternalConfigSystem Inner;
+            public System.Collections.Specialized.NameValueCollection Settings;
+            public object GetSection(string name) => name == "appSettings" ? Settings : Inner.GetSection(name);
+            public void RefreshConfig(string name) => Inner.RefreshConfig(name);
+            public bool SupportsUserConfig => Inner.SupportsUserConfig;
+        }
+
         public static Control Find(Control parent, string name)
         {
             return parent.Controls.Find(name, true)[0];
