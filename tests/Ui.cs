@@ -79,9 +79,18 @@ namespace Tests
             return n;
         }
 
+        static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control k in All(c)) yield return k;
+            }
+        }
+
         static void Reply(Form f, string text)
         {
-            foreach (Control c in f.Controls)
+            foreach (Control c in All(f))
             {
                 if (c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown && text != null)
                 {
