@@ -88,9 +88,9 @@ namespace Tests
                 Assert.Equal(new object[] { DBNull.Value, "ﾊﾞﾅﾅ", "みかん", "りんご" }, distinct.Rows.Cast<DataRow>().Select(r => r[0]));
                 Assert.Null(f.Combos[1].DataSource);
                 Assert.False(f.Combos[3].Visible);
-                f.Grid.Columns["数量"].Visible = false;
+                f.Grid.Columns["日付"].Visible = false;
                 f.Combo();
-                Assert.Equal(new[] { "名前", "日付", "" }, f.Labels.Take(3).Select(l => l.Text));
+                Assert.Equal(new[] { "名前", "数量", "" }, f.Labels.Take(3).Select(l => l.Text));
                 f.Empty();
                 Assert.All(f.Labels, l => Assert.Equal("", l.Text));
             });
