@@ -71,6 +71,9 @@ namespace Tests
         public int Handlers(object c, string name) => GetEventMethods(c, name);
         public string Version() => GetObjVersion();
         public string Login => LoginID + "/" + LoginPass;
+        public void Log(MilaLio.DBConnect.webservice wSrv, string sql) => AccessLog(wSrv, "fav", "g1", "g1,g2", sql, "受注一覧", "u1");
+        public string Versions(MilaLio.DBConnect.webservice wSrv) => GetStatusLabeVersion(wSrv);
+        public MilaLio.DBConnect.webservice Data() => SetSqlServer();
     }
 
     public class FormViewBaseTests
