@@ -487,6 +487,7 @@ namespace Tests
                 g.Helper.ToCalendarColumn(g.Dgv, "日付");
                 MilaLio.DBService.Public.ps_nDateFormat = 0;
                 Assert.Equal("yyyy/MM/dd\n (ddd)", g.Dgv["日付", 0].Style.Format);
+                Assert.Equal("d", new CalendarCell().Style.Format);
                 Assert.Equal(typeof(CalendarEditingControl), g.Dgv["日付", 0].EditType);
                 g.Dgv.CurrentCell = g.Dgv["日付", 0];
                 var editor = new CalendarEditingControl { EditingControlDataGridView = g.Dgv };
