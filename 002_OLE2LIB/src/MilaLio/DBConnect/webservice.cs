@@ -6,24 +6,20 @@ using MilaLio.Stdlib;
 namespace MilaLio.DBConnect
 {
 	/// <summary>
-	/// The program's calls to the w_dbif web service: data through the first client, the log
-	/// client kept beside it. Each call keeps the error it ended with.
+	/// The program's calls to the w_dbif web service through the first client (formViewBase hands
+	/// the log client in first for the log). Each call keeps the error it ended with.
 	/// </summary>
 	public class webservice : IDisposable
 	{
 		public const string DataFile = "w_dbif.asmx";
 		public const string LogFile = "w_elif.asmx";
 
-		private readonly Form owner;
 		private readonly w_dbif.Service1 dbds;
-		private readonly w_dbif.Service1 elds;
 		private string strError = string.Empty;
 
 		public webservice(Form owner, w_dbif.Service1 dbds, w_dbif.Service1 elds)
 		{
-			this.owner = owner;
 			this.dbds = dbds;
-			this.elds = elds;
 		}
 		public void Dispose()
 		{
