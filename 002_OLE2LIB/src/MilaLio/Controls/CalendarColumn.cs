@@ -8,18 +8,6 @@ namespace MilaLio.Controls
 		public CalendarColumn() : base(new CalendarCell())
 		{
 		}
-		public override DataGridViewCell CellTemplate
-		{
-			get { return base.CellTemplate; }
-			set
-			{
-				if (value != null && !(value is CalendarCell))
-				{
-					throw new InvalidCastException("CalendarCell");
-				}
-				base.CellTemplate = value;
-			}
-		}
 	}
 
 	/// <summary>
