@@ -8,6 +8,7 @@ namespace Tests
     {
         static IniFileHandler NewIni(string content = null)
         {
+            Ui.Init();
             string file = Path.Combine(Ui.TempDir(), "t.ini");
             if (content != null) File.WriteAllText(file, content, Tool.sjisEnc);
             return new IniFileHandler(file);

@@ -205,6 +205,7 @@ namespace Tests
         [Fact]
         public void IniFont_WrittenAndReadBack()
         {
+            Ui.Init();
             var ini = new IniFileHandler(Path.Combine(Ui.TempDir(), "f.ini"));
             Font def = IniFont.GetIniFont("grid", ini);
             Assert.Equal(12f, def.Size);
