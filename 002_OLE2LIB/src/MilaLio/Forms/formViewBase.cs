@@ -1085,7 +1085,7 @@ namespace MilaLio.Forms
 		// 上に同じ
 		FieldInfo GetEventIDField(Type objType, string eventName)
 		{
-			FieldInfo result = objType.GetField("Event" + eventName, All) ?? objType.GetField(eventName + "Event", All);
+			FieldInfo result = EventDatum.GetEventKeyField(objType, "Event" + eventName);
 			if (result == null & objType.BaseType != null)
 				result = GetEventIDField(objType.BaseType, eventName);
 			
