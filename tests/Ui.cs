@@ -92,13 +92,13 @@ namespace Tests
         {
             foreach (Control c in All(f))
             {
-                if (c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown && text != null)
+                if (c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown)
                 {
                     c.Text = text;
                     foreach (Control b in f.Controls) if (b is Button && b.Text == "Save") ((Button)b).PerformClick();
                     return;
                 }
-                if (c is TextBox && f.AcceptButton != null && text != null)
+                if (c is TextBox && f.AcceptButton != null)
                 {
                     c.Text = text;
                     ((Button)f.AcceptButton).PerformClick();
