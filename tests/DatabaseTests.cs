@@ -89,6 +89,7 @@ namespace Tests
                 Assert.Null(f.Data());
                 Assert.True(dbsvex.IsServiceError(null));
                 Assert.Equal(1, Ui.Dismissing(() => Assert.Equal(-1, f.IsFavorite())));
+                Assert.Contains("DBServiceUrl, LogServiceUrl", errinfo.Message);
             });
         }
 

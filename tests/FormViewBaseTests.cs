@@ -91,9 +91,10 @@ namespace Tests
                 Assert.Equal(new object[] { DBNull.Value, "ﾊﾞﾅﾅ", "みかん", "りんご" }, distinct.Rows.Cast<DataRow>().Select(r => r[0]));
                 Assert.Null(f.Combos[1].DataSource);
                 Assert.False(f.Combos[3].Visible);
-                f.Grid.Columns["日付"].Visible = false;
-                f.Combo();
-                Assert.Equal(new[] { "名前", "数量", "" }, f.Labels.Take(3).Select(l => l.Text));
+                f.ViewHelper.ToLinkColumn(f.Grid, "名前");
+                f.Grid.Columns["数量"].Visible = false;
+                Assert.Equal(0, Ui.Dismissing(f.Combo));
+                Assert.Equal(new[] { "名前", "日付", "" }, f.Labels.Take(3).Select(l => l.Text));
                 f.Empty();
                 Assert.All(f.Labels, l => Assert.Equal("", l.Text));
             });
@@ -134,6 +135,8 @@ namespace Tests
                 Assert.Equal(3, f.Count("", "3~7"));
                 Assert.Equal(1, f.Count("", "!3~7"));
                 Assert.Equal(2, f.Count("", "3|10"));
+                Assert.Equal(3, f.Count("", "10|3~5"));
+                Assert.Equal(2, f.Count("", "5|!3~7"));
                 Assert.Equal(4, f.Count("", "!null"));
                 Assert.Equal(1, f.Count("", "＞9"));
                 Assert.Equal(1, f.Count("り", ">2"));
@@ -163,7 +166,8 @@ namespace Tests
                 Assert.Equal(1, f.Select0("[名前] = 'バナナ'").Rows.Count);
                 Assert.Equal(1, f.Select0("[名前] = 'りんご'").Rows.Count);
                 int shown = Ui.Dismissing(() => Assert.Equal(0, f.Select0("[名前] = 'ぶどう'").Rows.Count));
-                Assert.Equal(1, shown);
+                Assert.Equal(0, shown);
+                Assert.Null(f.Select0(""));
                 Assert.Equal(new[] { "a", " b" }, f.Split3("<X>", "</X>", "pre<x>a, b</X>"));
                 Assert.Null(f.Split3("<X>", "</X>", "none"));
             });

@@ -122,6 +122,7 @@ namespace Tests
             Ui.Run(() =>
             {
                 var g = new Grid();
+                g.Helper.ToLinkColumn(g.Dgv, "名前");
                 g.DisplayOrder("数量", "名前", "画像", "日付");
                 Ui.Replying(Path.Combine(dir, "h.csv"), () => g.Click(0, 0, Export, "CSVへ出力"));
                 Ui.Replying(Path.Combine(dir, "n.csv"), () => g.Click(0, 0, Export, "CSVへ出力(ﾍｯﾀﾞなし)"));
@@ -141,10 +142,11 @@ namespace Tests
             Ui.Run(() =>
             {
                 var g = new Grid();
-                g.Dgv.Columns["日付"].Visible = false;
+                Ui.Replying("日", () => g.Click(2, 0, Format, "ヘッダー文字列の変更"));
+                g.Click(2, 0, Cols, "列の非表示");
                 Ui.Replying(Path.Combine(dir, "s.xml"), () => g.Click(0, 0, Export, "XMLへ出力"));
                 Ui.Replying(Path.Combine(dir, "n.xml"), () => g.Click(0, 0, Export, "XMLへ出力(Schemaなし)"));
-                Ui.Replying(Path.Combine(dir, "j.json"), () => g.Helper.OutputJSON(g.Dgv));
+                Ui.Replying(Path.Combine(dir, "j.json"), () => g.Click(0, 0, Export, "JSONへ出力"));
             });
             var withSchema = new DataSet();
             withSchema.ReadXml(Path.Combine(dir, "s.xml"));
@@ -166,6 +168,7 @@ namespace Tests
             Ui.Run(() =>
             {
                 var g = new Grid();
+                g.Helper.ToLinkColumn(g.Dgv, "名前");
                 g.Click(0, 0, Export, "数字形式でExcelへ出力");
                 string[] numbers = File.ReadAllLines(file);
                 Assert.Contains("1\t1\tGeneral\tString\t名前", numbers);
@@ -388,6 +391,9 @@ namespace Tests
                 Assert.False(g.Item("項目のｺﾋﾟｰ").Available);
                 g.Open(1, 0);
                 Assert.True(g.Item("項目のｺﾋﾟｰ").Available);
+                Assert.Equal(0, Ui.Dismissing(() => g.Open(0, 3)));
+                Assert.Equal("名前　(DBNull)", g.Label1.Text);
+                Assert.False(g.Item("項目のｺﾋﾟｰ").Available);
             });
         }
 
@@ -452,6 +458,9 @@ namespace Tests
             Ui.Run(() =>
             {
                 var g = new Grid();
+                g.Helper.dataGridMiddleAutoRight(g.Dgv);
+                Assert.Equal(DataGridViewContentAlignment.MiddleRight, g.Dgv.Columns["日付"].DefaultCellStyle.Alignment);
+                Assert.NotEqual(DataGridViewContentAlignment.MiddleRight, g.Dgv.Columns["画像"].DefaultCellStyle.Alignment);
                 g.Dgv.CurrentCell = g.Dgv[0, 1];
                 g.Helper.dataGridToSetValue(g.Dgv, "名前", "x");
                 Assert.Equal("x", g.Helper.dataGridToColumnData(g.Dgv, "名前"));
@@ -472,9 +481,12 @@ namespace Tests
                 g.Helper.ToCheckBoxColumn(g.Dgv, "数量");
                 Assert.Equal(1, ((DataGridViewCheckBoxColumn)g.Dgv.Columns["数量"]).TrueValue);
                 g.Helper.dataGridView_ColumnsWidth_Save(g.Dgv, null);
+                g.Dgv.Columns["画像"].Visible = false;
                 Ui.Replying(Path.Combine(dir, "c.txt"), () => g.Helper.OutputColumnsTxt(g.Dgv));
             });
-            Assert.StartsWith("名前,数量,日付,画像", File.ReadAllLines(Path.Combine(dir, "c.txt"), MilaLio.Stdlib.Tool.sjisEnc)[0]);
+            string[] lines = File.ReadAllLines(Path.Combine(dir, "c.txt"), MilaLio.Stdlib.Tool.sjisEnc);
+            Assert.Equal("名前,数量,日付", lines[0]);
+            Assert.All(lines, l => Assert.False(l.EndsWith(",")));
         }
 
         [Fact]

@@ -36,7 +36,7 @@ namespace MilaLio.Controls
                     int col = 0;
                     foreach (DataGridViewColumn column in columns)
                     {
-                        if (!column.Visible || column.ValueType.Name == "Byte[]") continue;
+                        if (!column.Visible || column.ValueType == typeof(byte[])) continue;
                         col++;
                         xlSheet.Cells[1, col].Value = column.HeaderText;
                         int row = 1;

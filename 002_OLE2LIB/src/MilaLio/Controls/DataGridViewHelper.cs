@@ -521,8 +521,7 @@ namespace MilaLio.Controls
             tsmi_ExcelExp11.Name = strSubMenuTitle4[6];
             tsmi_ExcelExp11.Click += new System.EventHandler(this.dataGridView_FileExp2_Click);
 
-            // Only the items added here appear in the export submenu. Its sub-items are found by
-            // Name in ContextMenu_Opening.
+            // Its sub-items are found by Name in ContextMenu_Opening.
             tsmi_ExcelExp.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
                 tsmi_ExcelExp1,
                 tsmi_ExcelExp2,
@@ -530,6 +529,7 @@ namespace MilaLio.Controls
                 tsmi_ExcelExp4,
                 tsmi_ExcelExp5,
                 tsmi_ExcelExp6,
+                tsmi_ExcelExp7,
                 tsmi_ExcelExp8,
                 tsmi_ExcelExp9,
                 tsmi_ExcelExp10,
@@ -874,9 +874,7 @@ namespace MilaLio.Controls
                 int colIndex = dataGridView.CurrentCell.ColumnIndex;
                 int rowIndex = dataGridView.CurrentCell.RowIndex;
                 Console.WriteLine(string.Format("SelectionChanged {0}, {1}", colIndex, rowIndex));
-                // A null cell value throws here. The catch then shows the error and the menu still
-                // opens with its previous state.
-                Type tt = dataGridView[colIndex, rowIndex].Value.GetType();
+                Type tt = (dataGridView[colIndex, rowIndex].Value ?? DBNull.Value).GetType();
                 Console.WriteLine(tt.Name);
                 if (gTssl1 != null)
                 {
@@ -2292,8 +2290,7 @@ namespace MilaLio.Controls
             for (int ii = 0; ii < colcount; ii++)
             {
                 Type tt = dataGridView.Columns[ii].GetType();
-                // This compares a column's type name with a cell type name.
-                if (tt.Name == "DataGridViewTextBoxCell")
+                if (tt.Name == "DataGridViewTextBoxColumn")
                 {
                     dataGridView.Columns[ii].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
                     dataGridView.Columns[ii].AutoSizeMode = DataGridViewAutoSizeColumnMode.DisplayedCellsExceptHeader;
@@ -2321,6 +2318,10 @@ namespace MilaLio.Controls
 
                     int colMax = dataGridView.ColumnCount;
                     int colMmax = colMax - 1;
+                    while (colMmax > 0 && !dataGridView.Columns[colMmax].Visible)
+                    {
+                        colMmax--;
+                    }
                     for (int kk = 0; kk < colMax; kk++)
                     {
                         if (dataGridView.Columns[kk].Visible)
@@ -2328,8 +2329,7 @@ namespace MilaLio.Controls
                             string strName = dataGridView.Columns[kk].HeaderText;
 
                             objStreamRead.Write(strName);
-                            // colMmax counts all columns, hidden ones included, so separators are
-                            // decided by column position.
+                            // colMmax is the index of the last visible column, which has no separator.
                             if (colMmax > kk)
                             {
                                 objStreamRead.Write(',');
@@ -2432,9 +2432,9 @@ namespace MilaLio.Controls
                     {
                         if (!dataGridView.Columns[kk].Visible)
                         {
-                            // Hidden columns are removed from the copy by grid column Name, which
-                            // must match a DataTable column name.
-                            dt2.Columns.Remove(dataGridView.Columns[kk].Name);
+                            // Hidden columns are removed from the copy by the DataTable column
+                            // that the grid column shows.
+                            dt2.Columns.Remove(dataGridView.Columns[kk].DataPropertyName);
                         }
                     }
                     File.WriteAllText(FileName, Newtonsoft.Json.JsonConvert.SerializeObject(dt2, Newtonsoft.Json.Formatting.Indented));
@@ -2476,7 +2476,7 @@ namespace MilaLio.Controls
                     {
                         if (!dataGridView.Columns[kk].Visible)
                         {
-                            dt2.Columns.Remove(dataGridView.Columns[kk].Name);
+                            dt2.Columns.Remove(dataGridView.Columns[kk].DataPropertyName);
                         }
                     }
                     // The file name without its extension becomes the table name and so the row
@@ -2544,7 +2544,7 @@ namespace MilaLio.Controls
                         // colMax counts the visible columns that are not byte arrays. A comma
                         // follows every exported field except the last one.
                         if (dataGridView.Columns[kk].Visible &&
-                            dataGridView.Columns[kk].ValueType.Name != "Byte[]")
+                            dataGridView.Columns[kk].ValueType != typeof(byte[]))
                         {
                             colMax++;
                         }
@@ -2555,7 +2555,7 @@ namespace MilaLio.Controls
                         {
                             colIndex = dispIndex[kk];
                             if (dataGridView.Columns[colIndex].Visible &&
-                                dataGridView.Columns[colIndex].ValueType.Name != "Byte[]")
+                                dataGridView.Columns[colIndex].ValueType != typeof(byte[]))
                             {
                                 colMano++;
                                 strVal = dataGridView.Columns[colIndex].HeaderText;
@@ -2579,7 +2579,7 @@ namespace MilaLio.Controls
                             {
                                 colIndex = dispIndex[kk];
                                 if (dataGridView.Columns[colIndex].Visible &&
-                                    dataGridView.Columns[colIndex].ValueType.Name != "Byte[]")
+                                    dataGridView.Columns[colIndex].ValueType != typeof(byte[]))
                                 {
                                     colMano++;
                                     strVal = row.Cells[colIndex].Value.ToString();

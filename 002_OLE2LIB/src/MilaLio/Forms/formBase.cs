@@ -83,7 +83,7 @@ namespace MilaLio.Forms
 		{
 			if (!dbsvex.IsServiceError(wSrv)) return false;
 			errinfo.WarningLog(f, wSrv, MethodBase.GetCurrentMethod().Name);
-			errinfo.MsgShow(f, Tool.IsString(strText + Environment.NewLine + (wSrv == null ? string.Empty : wSrv.ErrorMessage)).Trim());
+			errinfo.MsgShow(f, Tool.IsString(strText + Environment.NewLine + (wSrv == null ? "DBServiceUrl, LogServiceUrl に使えるアドレスが設定されていません。" : wSrv.ErrorMessage)).Trim());
 			return true;
 		}
 		/// <summary>

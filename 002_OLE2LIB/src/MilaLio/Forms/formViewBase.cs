@@ -661,7 +661,7 @@ namespace MilaLio.Forms
 								}else if(Substring(stnurrow,"!")){
 									Stvalue=stnurrow.Substring(1).Split('~');
 									if(Stvalue.Length>1 ){
-										str +=  string.Format(" [{0}] < {1} or  [{0}] > {2} "
+										str +=  strMiddle + string.Format(" [{0}] < {1} or  [{0}] > {2} "
 										                      ,lb[i].Text,Tool.atoi(Stvalue[0]),Tool.atoi(Stvalue[1]));
 									}else{
 										str +=  strMiddle + string.Format(" [{0}] <> {1} "
@@ -678,7 +678,7 @@ namespace MilaLio.Forms
 									if(Substring(stnurrow,"=")) stnurrow=stnurrow.Substring(1);
 									Stvalue=stnurrow.Split('~');
 									if(Stvalue.Length>1 ){
-										str +=  string.Format(" [{0}] >= {1} and  [{0}] <= {2} "
+										str +=  strMiddle + string.Format(" [{0}] >= {1} and  [{0}] <= {2} "
 										                      ,lb[i].Text,Tool.atoi(Stvalue[0]),Tool.atoi(Stvalue[1]));
 									}else{
 										str +=  strMiddle + string.Format(" [{0}] = '{1}' ",lb[i].Text,Tool.atoi(stnurrow));
@@ -743,9 +743,10 @@ namespace MilaLio.Forms
 				int nvcnt = 0;
 				int ndx = 0;
 				for (int i = 0; i < ldgv.ColumnCount; i++) {
-					if (ldgv.Columns[i].Visible && ldgv.Columns[i].ValueType.Name != "Byte[]") {
-						nvcnt++;
-						ndx = ldgv.Columns[i].DisplayIndex;
+					if (ldgv.Columns[i].Visible && ldgv.Columns[i].ValueType != typeof(byte[])) {
+						//表示順に詰めて入れる
+						for (ndx = nvcnt++; ndx > 0 && ldgv.Columns[DisplayIndex[ndx-1]].DisplayIndex > ldgv.Columns[i].DisplayIndex; ndx--)
+							DisplayIndex[ndx] = DisplayIndex[ndx-1];
 						DisplayIndex[ndx] = i;
 					}
 				}
@@ -850,10 +851,8 @@ namespace MilaLio.Forms
 		protected DataTable SelectTables0(DataTable tbl , string select)
 		{
 			DataTable dtb= SelectTables ( tbl , select );
-			if (dtb.Rows.Count < 1)
+			if (dtb != null && dtb.Rows.Count < 1)
 				dtb= SelectTables ( tbl , Strings.StrConv(select,Microsoft.VisualBasic.VbStrConv.Narrow, 0) );
-			if (dtb.Rows.Count < 1)
-				dtb= SelectTables ( tbl , Strings.StrConv(select,Microsoft.VisualBasic.VbStrConv.Wide, 0) );
 			return dtb;
 		}
 		
