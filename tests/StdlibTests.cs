@@ -194,10 +194,12 @@ namespace Tests
             Assert.True(ini.GetRegBool("sec", "b"));
             Assert.Equal("def", ini.GetRegString("nosec", "s", "def"));
             Assert.Equal(7, ini.GetRegInt("nosec", "n", 7));
-            Assert.Equal(0, ini.GetRegInt("sec", "none", 7));
+            Assert.Equal(7, ini.GetRegInt("sec", "none", 7));
+            Assert.Equal("def", ini.GetRegString("sec", "none", "def"));
             Assert.False(ini.GetRegBool("nosec", "b"));
             ini.WriteRegString("sec", "d", 5);
-            Assert.Throws<InvalidCastException>(() => ini.GetRegString("sec", "d"));
+            Assert.Equal("5", ini.GetRegString("sec", "d"));
+            Assert.Equal(5, ini.GetRegInt("sec", "d"));
             ini.RegKeyName = "Other";
             Assert.Equal("def", ini.GetRegString("sec", "s", "def"));
         }
@@ -220,11 +222,38 @@ namespace Tests
         }
 
         [Fact]
-        public void MagicPacket_PortZeroIsRefusedHere()
+        public void OleViewObject_AspectBoundsAndExtentAreFilledThroughAPointer()
+        {
+            IntPtr p = System.Runtime.InteropServices.Marshal.AllocHGlobal(16);
+            try
+            {
+                System.Runtime.InteropServices.Marshal.Copy(new[] { 1, 2, 300, 200 }, 0, p, 4);
+                var aspect = new OLE2LIB.DVASPECTINFO();
+                var bounds = new OLE2LIB.RECT();
+                var extent = new OLE2LIB.SIZE();
+                foreach (object o in new object[] { aspect, bounds, extent }) System.Runtime.InteropServices.Marshal.PtrToStructure(p, o);
+                Assert.Equal(2u, aspect.dwFlags);
+                Assert.Equal(200, bounds.bottom);
+                Assert.Equal(2, extent.cy);
+            }
+            finally { System.Runtime.InteropServices.Marshal.FreeHGlobal(p); }
+        }
+
+        [Fact]
+        public void MagicPacket_ReachesTheDiscardPortOfTheSubnet()
         {
             var mp = new MagicPacket();
             byte[] mac = { 0x00, 0x11, 0x22, 0x33, 0x44, 0x55 };
-            Assert.ThrowsAny<System.Net.Sockets.SocketException>(() => mp.SendMagicPacket("127.0.0.1", "255.255.255.255", mac));
+            using (var listener = new System.Net.Sockets.UdpClient(9))
+            {
+                mp.SendMagicPacket("127.0.0.1", "255.0.0.0", mac);
+                var from = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
+                listener.Client.ReceiveTimeout = 5000;
+                byte[] packet = listener.Receive(ref from);
+                Assert.Equal(102, packet.Length);
+                Assert.All(packet.Take(6), b => Assert.Equal(0xff, b));
+                Assert.Equal(mac, packet.Skip(96).ToArray());
+            }
             Assert.Throws<FormatException>(() => mp.SendMagicPacket("00-11-zz"));
             mp.getMacAddress();
             Assert.Contains(System.Net.IPAddress.Loopback, mp.getAddress("localhost"));

@@ -108,8 +108,8 @@ namespace MilaLio.Controls
 			UdpClient client    = new UdpClient();
 			client.EnableBroadcast = true;
 			// Position equals the stream length here, because the writer only appended. The packet
-			// is sent to port 0 on the broadcast address.
-			client.Send( stream.ToArray() , (int)stream.Position  , new IPEndPoint( broad , 0 ) );
+			// is sent to port 9 (discard) on the broadcast address.
+			client.Send( stream.ToArray() , (int)stream.Position  , new IPEndPoint( broad , 9 ) );
 		}
 
 		public byte[] getMacAddress( string val)

@@ -181,8 +181,7 @@ namespace MilaLio.Stdlib {
         }
         public void WriteRegString(string AppName, string KeyName, int nValue) {
             RegistryKey regkey = Registry.CurrentUser.CreateSubKey(@"Software\" + RegKeyName +@"\" + AppName);
-            // Stored as a DWORD, not a string, so GetRegInt and GetRegString below cannot read
-            // this value back; their string cast fails on it.
+            // Stored as a DWORD; GetRegInt and GetRegString read it back as text.
             regkey.SetValue(KeyName, nValue);
             regkey.Close();
         }
@@ -191,12 +190,11 @@ namespace MilaLio.Stdlib {
         public string GetRegString(string AppName, string KeyName, string lpDefault = "") {
 			string strRetValue = string.Empty;
             RegistryKey regkey = Registry.CurrentUser.OpenSubKey(@"Software\" + RegKeyName +@"\" + AppName , false );
-            // lpDefault is used only when the key is missing; a missing value inside an existing
-            // key returns null.
+            // lpDefault is used when the key or the value is missing.
             if(regkey==null){
 				strRetValue = lpDefault;
             }else{
-				strRetValue=(string)regkey.GetValue(KeyName);
+				strRetValue=Convert.ToString(regkey.GetValue(KeyName, lpDefault));
             	regkey.Close();
 			}
             return strRetValue;
@@ -208,9 +206,8 @@ namespace MilaLio.Stdlib {
 			if(regkey==null){
 				strRetValue=nDefault;
 			}else{
-				// Only string values are accepted; an empty or missing value leaves the result at
-				// 0, not nDefault.
-				strWK = (string)regkey.GetValue(KeyName);
+				// A missing value gives nDefault; an empty one leaves the result at 0.
+				strWK = Convert.ToString(regkey.GetValue(KeyName, nDefault));
 				if(!string.IsNullOrEmpty(strWK)){
 					strRetValue = Tool.atoi(strWK) ;
 				}
