@@ -309,6 +309,10 @@ namespace Tests
                 g.Click(0, 1, Format, "まとめ表示");
                 Assert.Equal("", g.Dgv[0, 1].FormattedValue);
                 Assert.Equal("3", g.Dgv[1, 0].FormattedValue);
+                // Header cells are formatted with index -1 (Mono's grid does not raise it itself).
+                var headers = new[] { new DataGridViewCellFormattingEventArgs(0, -1, "名前", typeof(string), new DataGridViewCellStyle()), new DataGridViewCellFormattingEventArgs(-1, 1, "", typeof(string), new DataGridViewCellStyle()) };
+                foreach (var e in headers) typeof(DataGridView).GetMethod("OnCellFormatting", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(g.Dgv, new object[] { e });
+                Assert.Equal("名前", headers[0].Value);
                 g.Open(0, 1);
                 Assert.True(g.Item(Format, "まとめ表示").Checked);
                 g.Item(Format, "まとめ表示").PerformClick();

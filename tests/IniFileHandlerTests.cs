@@ -25,12 +25,12 @@ namespace Tests
         }
 
         [Fact]
-        public void EmptyValue_StringFallsBackButIntAndBoolDoNot()
+        public void EmptyOrUnreadableValue_StringAndBoolFallBackButIntDoesNot()
         {
             var ini = NewIni("[s]\r\nk=\r\nb=yes\r\n");
             Assert.Equal("def", ini.GetIniString("s", "k", "def"));
             Assert.Equal(0, ini.GetIniInt("s", "k", 7));
-            Assert.False(ini.GetIniBool("s", "b", true));
+            Assert.True(ini.GetIniBool("s", "b", true));
         }
 
         [Fact]

@@ -140,6 +140,7 @@ namespace Tests
             Assert.False(Tool.KeyIsCtrlAlt(true));
             Assert.DoesNotContain("127.0.0.1", Tool.GetHostAddresses());
             Assert.NotEmpty(Tool.GetLocalIP4Address());
+            Assert.All(Tool.GetLocalIP4Address(), a => Assert.Equal(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.IPAddress.Parse(a).AddressFamily));
             Tool.IsAdministrator();
             Ui.WithAppSettings(() => Assert.False(Tool.IsCert()), "Certificate", "False");
         }
@@ -200,6 +201,11 @@ namespace Tests
             ini.WriteRegString("sec", "d", 5);
             Assert.Equal("5", ini.GetRegString("sec", "d"));
             Assert.Equal(5, ini.GetRegInt("sec", "d"));
+            ini.WriteRegString("sec", "e", "");
+            ini.WriteRegString("sec", "y", "yes");
+            Assert.Equal(7, ini.GetRegInt("sec", "e", 7));
+            Assert.False(ini.GetRegBool("sec", "y"));
+            Assert.False(ini.GetRegBool("sec", "d"));
             ini.RegKeyName = "Other";
             Assert.Equal("def", ini.GetRegString("sec", "s", "def"));
         }

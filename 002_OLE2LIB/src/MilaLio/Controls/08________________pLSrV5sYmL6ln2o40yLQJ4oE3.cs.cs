@@ -122,8 +122,8 @@ namespace MilaLio.Controls
 			byte[] macAddr   = new byte[6];
 			int    len		  = macAddr.Length;
 
-			// Arp を送り、結果を受け取る
-			SendARP( BitConverter.ToInt32( addr.GetAddressBytes() , 0 ) , 0 , macAddr , ref len );
+			// Arp を送り、結果を受け取る（失敗したら null）
+			if( SendARP( BitConverter.ToInt32( addr.GetAddressBytes() , 0 ) , 0 , macAddr , ref len ) != 0 ) return null;
 			return macAddr;
 		}
 

@@ -2313,9 +2313,8 @@ namespace MilaLio.Controls
             try
             {
                 using (new Stdlib.CCursor(thisOwner))
+                using (System.IO.StreamWriter objStreamRead = new System.IO.StreamWriter(FileName, false, Stdlib.Tool.sjisEnc))
                 {
-                    System.IO.StreamWriter objStreamRead = new System.IO.StreamWriter(FileName, false, Stdlib.Tool.sjisEnc);
-
                     int colMax = dataGridView.ColumnCount;
                     int colMmax = colMax - 1;
                     while (colMmax > 0 && !dataGridView.Columns[colMmax].Visible)
@@ -2741,8 +2740,8 @@ namespace MilaLio.Controls
         private void dgv_CellFormatting(object sender,
             DataGridViewCellFormattingEventArgs e)
         {
-            // Row 0 has no row above it, so it always shows its value.
-            if (e.RowIndex == 0)
+            // Row 0 has no row above it, so it always shows its value; header cells are left as they are.
+            if (e.RowIndex < 1 || e.ColumnIndex < 0)
             {
                 return;
             }

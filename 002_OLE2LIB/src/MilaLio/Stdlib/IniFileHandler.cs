@@ -102,9 +102,9 @@ namespace MilaLio.Stdlib {
                 // The default is written as "True" or "False" so TryParse below can read it back
                 // when the key is absent.
                 Win32Api.GetPrivateProfileString(AppName, KeyName, bDef.ToString(), sc, (uint)sc.Capacity, striniFileName);
-                // A value that does not parse as a boolean gives false, not bDef; TryParse ignores
-                // case, so "true" and "TRUE" both count.
-                Boolean.TryParse(sc.ToString(), out bRetValue);
+                // A value that does not parse as a boolean gives bDef; TryParse ignores case, so
+                // "true" and "TRUE" both count.
+                if (!Boolean.TryParse(sc.ToString(), out bRetValue)) bRetValue = bDef;
             }
             catch {
             }
@@ -200,13 +200,13 @@ namespace MilaLio.Stdlib {
             return strRetValue;
         }
         public int GetRegInt(string AppName, string KeyName, int nDefault =0) {
-            int strRetValue = 0;
+            int strRetValue = nDefault;
 			string strWK = string.Empty;
             RegistryKey regkey = Registry.CurrentUser.OpenSubKey(@"Software\" + RegKeyName +@"\" + AppName, false);
 			if(regkey==null){
 				strRetValue=nDefault;
 			}else{
-				// A missing value gives nDefault; an empty one leaves the result at 0.
+				// A missing or empty value gives nDefault.
 				strWK = Convert.ToString(regkey.GetValue(KeyName, nDefault));
 				if(!string.IsNullOrEmpty(strWK)){
 					strRetValue = Tool.atoi(strWK) ;
@@ -220,11 +220,11 @@ namespace MilaLio.Stdlib {
 			string strWK = string.Empty;
             RegistryKey regkey = Registry.CurrentUser.OpenSubKey(@"Software\" + RegKeyName +@"\" + AppName, false );
 			if(regkey!=null){
-				strWK=(string)regkey.GetValue(KeyName);
+				strWK=Convert.ToString(regkey.GetValue(KeyName));
 				if(!string.IsNullOrEmpty(strWK)){
-					// Boolean.Parse throws on any text other than "True" or "False", ignoring case
-					// and surrounding spaces.
-					bRetValue = Boolean.Parse(strWK);
+					// Any text other than "True" or "False" (ignoring case and surrounding
+					// spaces), or a DWORD, gives false.
+					Boolean.TryParse(strWK, out bRetValue);
 				}
 			
 				regkey.Close();

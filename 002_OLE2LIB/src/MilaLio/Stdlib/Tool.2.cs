@@ -619,13 +619,15 @@ namespace MilaLio.Stdlib
 			string hostName = System.Net.Dns.GetHostName();
 			System.Net.IPAddress[] adSList = System.Net.Dns.GetHostAddresses(hostName);
 			string[] strAry = new string[adSList.Length];
+			int n = 0;
 			for (int i = 0; i < adSList.Length; i++)
 			{
 				if (adSList[i].AddressFamily.Equals(System.Net.Sockets.AddressFamily.InterNetwork))
 				{
-					strAry[i] = adSList[i].ToString();
+					strAry[n++] = adSList[i].ToString();
 				}
 			}
+			Array.Resize(ref strAry, n);
 			return strAry;
 		}
 		/// <summary>

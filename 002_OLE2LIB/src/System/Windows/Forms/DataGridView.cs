@@ -38,11 +38,11 @@ namespace System.Windows.Forms
 			if(IsKeyLocked(Keys.Capital)) 
 			{
 				// 주의 -> SystemInformation.MouseWheelScrollLines 가 기본값이며, 방향정보가 없는 값임
-				int nL = SystemInformation.MouseWheelScrollLines;
+				int nL = Math.Max(SystemInformation.MouseWheelScrollLines, 1);
 
 				// Dividing by the lines-per-notch setting shrinks each wheel notch while Caps Lock
-				// is on; e.g. a delta of 120 with 3 lines becomes 40. A setting of 0 throws
-				// DivideByZeroException here.
+				// is on; e.g. a delta of 120 with 3 lines becomes 40. A setting of one screen (-1)
+				// or 0 leaves the delta as it is.
 				MouseEventArgs newEvent = new MouseEventArgs(e.Button, e.Clicks, e.X, e.Y, (e.Delta / nL));
 				// 위의 SystemInformation.MouseWheelScrollLines -> 운영 쉬스템별로 클라이언트 마우스 휠 이밴트 스크롤 라인값
 				base.OnMouseWheel(newEvent);
@@ -296,9 +296,9 @@ namespace System.Windows.Forms
 		/// <returns></returns>
 		public bool CheckEditRow() 
 		{
-			// The last row is skipped because it is the new-row placeholder while adding rows is
+			// The last row is skipped when it is the new-row placeholder, while adding rows is
 			// allowed. Any non-empty header mark ("*" or "#") counts as an edit.
-			for(int i = 0 ; i < (Rows.Count - 1) ; i ++)
+			for(int i = 0 ; i < (Rows.Count - (AllowUserToAddRows ? 1 : 0)) ; i ++)
 			{
 				if(Rows[i].HeaderCell.Value != null && Rows[i].HeaderCell.Value != DBNull.Value)
 				{
@@ -397,14 +397,14 @@ namespace System.Windows.Forms
 		public void SetDataSource(System.Data.DataSet dSet) 
 		{
 			// Table index 0 is the default; the DataTable overload wraps the table in a new
-			// DataSet, and adding a table that already belongs to another DataSet throws.
+			// DataSet, or uses the DataSet that the table already belongs to.
 			this.SetDataSource(dSet, 0);
 		}
 		public void SetDataSource(DataTable dTable)
 		{
-			DataSet dSet = new DataSet();
-			dSet.Tables.Add(dTable);
-			SetDataSource(dSet, 0);
+			DataSet dSet = dTable.DataSet ?? new DataSet();
+			if (dTable.DataSet == null) dSet.Tables.Add(dTable);
+			SetDataSource(dSet, dSet.Tables.IndexOf(dTable));
 		}
 
 		/// <summary>
