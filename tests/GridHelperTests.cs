@@ -486,7 +486,7 @@ namespace Tests
                 Assert.Equal(1, ((DataGridViewCheckBoxColumn)g.Dgv.Columns["数量"]).TrueValue);
                 g.Helper.dataGridView_ColumnsWidth_Save(g.Dgv, null);
                 g.Dgv.Columns["画像"].Visible = false;
-                Ui.Replying(Path.Combine(dir, "c.txt"), () => g.Helper.OutputColumnsTxt(g.Dgv));
+                Assert.Equal(1, Ui.Replying(Path.Combine(dir, "c.txt"), () => g.Helper.OutputColumnsTxt(g.Dgv)));
             });
             string[] lines = File.ReadAllLines(Path.Combine(dir, "c.txt"), MilaLio.Stdlib.Tool.sjisEnc);
             Assert.Equal("名前,数量,日付", lines[0]);
