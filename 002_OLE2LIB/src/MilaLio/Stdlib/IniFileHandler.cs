@@ -207,7 +207,7 @@ namespace MilaLio.Stdlib {
 				strRetValue=nDefault;
 			}else{
 				// A missing or empty value gives nDefault.
-				strWK = Convert.ToString(regkey.GetValue(KeyName, nDefault));
+				strWK = Convert.ToString(regkey.GetValue(KeyName));
 				if(!string.IsNullOrEmpty(strWK)){
 					strRetValue = Tool.atoi(strWK) ;
 				}
