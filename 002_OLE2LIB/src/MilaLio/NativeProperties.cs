@@ -1,12 +1,7 @@
-using System.CodeDom.Compiler;
-using System.ComponentModel;
-using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;
-using System.Windows.Forms;
 
 namespace MilaLio
 {
-	#region NativeProperties.cs
 	[System.Flags]
 	[System.CLSCompliant(false)]
 	public enum PRINTER_ATTRIBUTE : uint
@@ -62,33 +57,4 @@ namespace MilaLio
 		public int right;
 		public int buttom;
 	}
-	#endregion
-}
-namespace MilaLio.Controls
-{
-	#region ISupportBeginUpdate.cs
-	public interface ISupportBeginUpdate
-	{
-		void BeginUpdate();
-		void EndUpdate();
-		int UpdateDepth { get; }
-	}
-	#endregion
-}
-namespace MilaLio.w_dbif
-{
-	#region w_dbif.Designer.cs
-	[System.CodeDom.Compiler.GeneratedCodeAttribute(
-		"System.Web.Services",
-		"4.8.9037.0")]
-	public delegate void ExecuteNonQueryblobCompletedEventHandler(
-		object sender,
-		ExecuteNonQueryblobCompletedEventArgs e);
-	[System.CodeDom.Compiler.GeneratedCodeAttribute(
-		"System.Web.Services",
-		"4.8.9037.0")]
-	public delegate void ExecuteReaderBlobCompletedEventHandler(
-		object sender,
-		ExecuteReaderBlobCompletedEventArgs e);
-	#endregion
 }
