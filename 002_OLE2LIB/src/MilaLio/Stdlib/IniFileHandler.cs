@@ -160,15 +160,15 @@ namespace MilaLio.Stdlib {
         /// <param name="lpString">書込み文字列</param>
         /// ------------------------------------------------------------------------
         public int WriteIniString(string AppName, string KeyName, string lpString) {
-            uint bRetValue = 0;
+            uint nRetValue = 0;
             try {
-                bRetValue = Win32Api.WritePrivateProfileString(AppName, KeyName, lpString, striniFileName);
+                nRetValue = Win32Api.WritePrivateProfileString(AppName, KeyName, lpString, striniFileName);
             }
             catch {
             }
             // A result of 0 means the write failed or an exception was caught; a non-zero value
             // means success.
-            return (int) bRetValue;
+            return (int) nRetValue;
         }
         #endregion
         #region レジストリを書込み（WriteRegString)
@@ -200,20 +200,20 @@ namespace MilaLio.Stdlib {
             return strRetValue;
         }
         public int GetRegInt(string AppName, string KeyName, int nDefault =0) {
-            int strRetValue = nDefault;
+            int nRetValue = nDefault;
 			string strWK = string.Empty;
             RegistryKey regkey = Registry.CurrentUser.OpenSubKey(@"Software\" + RegKeyName +@"\" + AppName, false);
 			if(regkey==null){
-				strRetValue=nDefault;
+				nRetValue=nDefault;
 			}else{
 				// A missing or empty value gives nDefault.
 				strWK = Convert.ToString(regkey.GetValue(KeyName));
 				if(!string.IsNullOrEmpty(strWK)){
-					strRetValue = Tool.atoi(strWK) ;
+					nRetValue = Tool.atoi(strWK) ;
 				}
 				regkey.Close();
 			}
-            return strRetValue;
+            return nRetValue;
         }
         public bool GetRegBool(string AppName, string KeyName) {
             bool bRetValue = false;

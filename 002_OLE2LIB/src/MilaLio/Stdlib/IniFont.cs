@@ -24,11 +24,11 @@ namespace MilaLio.Stdlib {
 				FontStyle fs = FontStyle.Regular;
 				// The comparison is case-sensitive, so only the exact text "True", as written by
 				// SetIniFont, turns on bold or italic.
-				fs = fs | (strBold.ToString() == strBool[1] ? FontStyle.Bold : 0);
-				fs = fs | (strItalic.ToString() == strBool[1] ? FontStyle.Italic : 0);
+				fs = fs | (strBold == strBool[1] ? FontStyle.Bold : 0);
+				fs = fs | (strItalic == strBool[1] ? FontStyle.Italic : 0);
 				// float.Parse follows the current culture, which matches how SetIniFont writes the
 				// size; a non-numeric size throws.
-				Font font = new Font(strName.ToString(), float.Parse(strSize.ToString()), fs);
+				Font font = new Font(strName, float.Parse(strSize), fs);
 				return font;
 			}
 		}
@@ -39,10 +39,10 @@ namespace MilaLio.Stdlib {
 				string strBold = iniFile.GetIniString(strSec, strKeyName[2], strBool[0] );
 				string strItalic = iniFile.GetIniString(strSec, strKeyName[3], strBool[0] );
 				FontStyle fs = FontStyle.Regular;
-                fs = fs | (strBold.ToString() == strBool[1] ? FontStyle.Bold : 0);
-                fs = fs | (strItalic.ToString() == strBool[1] ? FontStyle.Italic : 0);
+                fs = fs | (strBold == strBool[1] ? FontStyle.Bold : 0);
+                fs = fs | (strItalic == strBool[1] ? FontStyle.Italic : 0);
 				// With nothing stored, this yields a 12-point regular font.
-				Font font = new Font(strName.ToString(), float.Parse(strSize.ToString()), fs);
+				Font font = new Font(strName, float.Parse(strSize), fs);
 				return font;
 		}
 		/// <summary>

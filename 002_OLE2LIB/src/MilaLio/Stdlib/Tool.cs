@@ -347,12 +347,12 @@ namespace MilaLio.Stdlib
                 errinfo.WarningLog(null, "GetTempPath : " + TempPath);
             }
         }
-		public static Type Max<Type>(Type a, Type b) where Type : IComparable
+		public static T Max<T>(T a, T b) where T : IComparable
 		{
 			// Ties return b.
 			return a.CompareTo(b) > 0 ? a : b;
 		}
-		public static Type Min<Type>(Type a, Type b) where Type : IComparable
+		public static T Min<T>(T a, T b) where T : IComparable
 		{
 			// Ties return a.
 			return a.CompareTo(b) <= 0 ? a : b;
@@ -770,8 +770,8 @@ namespace MilaLio.Stdlib
 							string[] values = qscoll.GetValues(i);
 							if (values.Length > 0)
 							{
-								strQuery[i] = values[0].ToString();
-								errinfo.WarningLog((object)null, strQuery[i] , MethodBase.GetCurrentMethod().Name);
+								strQuery[i] = values[0];
+								errinfo.WarningLog(null, strQuery[i] , MethodBase.GetCurrentMethod().Name);
 							}
 						}
 					}
@@ -781,7 +781,7 @@ namespace MilaLio.Stdlib
 						for (int i = 0; i < No; i++)
 						{
 							strQuery[i] = qscoll.GetKey(i);
-							errinfo.WarningLog((object)null, strQuery[i], MethodBase.GetCurrentMethod().Name);
+							errinfo.WarningLog(null, strQuery[i], MethodBase.GetCurrentMethod().Name);
 						}
 					}
 				}
@@ -856,7 +856,7 @@ namespace MilaLio.Stdlib
 			}
             else
             {
-				path = path = Path.Combine(path, strIniFile);
+				path = Path.Combine(path, strIniFile);
 			}
 			path += ".ini";
 			try
@@ -887,7 +887,6 @@ namespace MilaLio.Stdlib
 		private static byte[] LoadCer(string ResourceName)
 		{
 			System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
-			string[] resourceNames = assembly.GetManifestResourceNames();
 
 			byte[] buffer;
 			using (System.IO.Stream stream = assembly.GetManifestResourceStream(ResourceName))
@@ -898,7 +897,7 @@ namespace MilaLio.Stdlib
 				{
 					// A single Read is assumed to fill the buffer; a resource name that is not
 					// found makes the stream null.
-					int numBytesRead = reader.Read(buffer, 0, (int)stream.Length);
+					reader.Read(buffer, 0, (int)stream.Length);
 				}
 			}
 			return buffer;
