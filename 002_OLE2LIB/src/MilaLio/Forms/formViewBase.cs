@@ -314,9 +314,9 @@ namespace MilaLio.Forms
 		// ラベル初期化
 		protected void TextEmpty(System.Windows.Forms.Label[] lb)
 		{
-			foreach(Label VARIABLE in lb)
+			foreach(Label label in lb)
 			{
-				VARIABLE.Text=string.Empty;
+				label.Text=string.Empty;
 			}
 			
 		}
@@ -324,10 +324,10 @@ namespace MilaLio.Forms
 		// コンボボックス初期化
 		protected void TextEmpty(System.Windows.Forms.ComboBox[] bc)
 		{
-			foreach(ComboBox VARIABLE in bc)
+			foreach(ComboBox comboBox in bc)
 			{
-				VARIABLE.Text=string.Empty;
-				VARIABLE.DataSource=null;                
+				comboBox.Text=string.Empty;
+				comboBox.DataSource=null;                
 			}
 			
 		}
@@ -335,9 +335,9 @@ namespace MilaLio.Forms
 		// イベントをコンボボックス配列に設定
 		protected  void Control_Event_Init_bk(System.Windows.Forms.ComboBox[] bc )
 		{
-			foreach(ComboBox VARIABLE in bc)
+			foreach(ComboBox comboBox in bc)
 			{
-				base.Control_Event_Init_bk( VARIABLE );
+				base.Control_Event_Init_bk( comboBox );
 			}
 		}
 		
@@ -353,8 +353,8 @@ namespace MilaLio.Forms
 		//<WrapMode> True , False </WrapMode>
 		protected void SetDataGridViewWrapMode(DataGridView ldgv,string strText )
 		{
-			if (ldgv==null?true:false) return ;
-			if (string.IsNullOrEmpty (strText)?true:false)return;
+			if (ldgv==null) return ;
+			if (string.IsNullOrEmpty (strText))return;
 			try{
 				string[] strParam = GetSplitText("<WrapMode>" , "</WrapMode>" , strText);
 				foreach (string strTmp in strParam) {
@@ -376,8 +376,8 @@ namespace MilaLio.Forms
 		//<AutoSizeRowsMode> None, AllCells , AllCellsExceptHeaders , AllHeaders, DisplayedCells , DisplayedCellsExceptHeader , DisplayedHeaders </AutoSizeRowsMode>
 		protected void SetDataGridViewAutoSizeRowsMode(DataGridView ldgv,string strText )
 		{
-			if (ldgv==null?true:false) return ;
-			if (string.IsNullOrEmpty (strText)?true:false)return;
+			if (ldgv==null) return ;
+			if (string.IsNullOrEmpty (strText))return;
 			try{
 				string[] strParam = GetSplitText("<AutoSizeRowsMode>" , "</AutoSizeRowsMode>" , strText);
 				foreach (string strTmp in strParam) {
@@ -386,7 +386,7 @@ namespace MilaLio.Forms
 							ldgv.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None ;
 							break;
 						case "AllCells":
-							ldgv.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;;
+							ldgv.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
 							break;
 						case "AllCellsExceptHeaders":
 							ldgv.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCellsExceptHeaders ;
@@ -414,8 +414,8 @@ namespace MilaLio.Forms
 		//<AutoSizeColumnsMode> None, Fill , AllCells , AllCellsExceptHeader, DisplayedCells , DisplayedCellsExceptHeader , ColumnHeader </AutoSizeColumnsMode>
 		protected void SetDataGridViewAutoSizeColumnsMode(DataGridView ldgv,string strText )
 		{
-			if (ldgv==null?true:false) return ;
-			if (string.IsNullOrEmpty (strText)?true:false)return;
+			if (ldgv==null) return ;
+			if (string.IsNullOrEmpty (strText))return;
 			try{
 				string[] strParam = GetSplitText("<AutoSizeColumnsMode>" , "</AutoSizeColumnsMode>" , strText);
 				foreach (string strTmp in strParam) {
@@ -424,7 +424,7 @@ namespace MilaLio.Forms
 							ldgv.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None ;
 							break;
 						case "Fill":
-							ldgv.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;;
+							ldgv.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
 							break;
 						case "AllCells":
 							ldgv.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells ;
@@ -452,8 +452,8 @@ namespace MilaLio.Forms
 		//<SelectionMode> RowHeaderSelect , CellSelect, FullRowSelect , FullColumnSelect , ColumnHeaderSelect </SelectionMode>
 		protected void SetDataGridViewSelectionMode(DataGridView ldgv,string strText )
 		{
-			if (ldgv==null?true:false) return ;
-			if (string.IsNullOrEmpty (strText)?true:false)return;
+			if (ldgv==null) return ;
+			if (string.IsNullOrEmpty (strText))return;
 			try{
 				string[] strParam = GetSplitText("<SelectionMode>" , "</SelectionMode>" , strText);
 				foreach (string strTmp in strParam) {
@@ -507,15 +507,15 @@ namespace MilaLio.Forms
 		protected void dataGridView_CellContentClick(object sender, DataGridViewCellEventArgs e)
 		{
 			DataGridView dgv=(DataGridView)sender;
-			char[] aSeparetor ={'?','\t'};
+			char[] aSeparator ={'?','\t'};
 			
 			try{
 				string lurlcolumnName=Tool.GetAppSettings("WebColumnName",ViewHelper.urlcolumnName,false);
 				if ( lurlcolumnName.Contains( dgv.Columns[e.ColumnIndex].HeaderText .ToUpper()) ) {
-					DataGridViewLinkCell lDGV =((DataGridViewLinkCell)dgv[e.ColumnIndex,e.RowIndex]);
-					lDGV.LinkVisited=true;
-					Console.WriteLine(lDGV.Value.ToString());
-					string[] strValue=lDGV.Value.ToString().Split(aSeparetor,2);
+					DataGridViewLinkCell linkCell =(DataGridViewLinkCell)dgv[e.ColumnIndex,e.RowIndex];
+					linkCell.LinkVisited=true;
+					Console.WriteLine(linkCell.Value.ToString());
+					string[] strValue=linkCell.Value.ToString().Split(aSeparator,2);
 					if (strValue.Length <=1) Process.Start(Tool.PathReplace(strValue[0],""));
 					else Process.Start(Tool.PathReplace(strValue[0],""),Tool.PathReplace(strValue[1],""));
 				}else{
@@ -536,10 +536,10 @@ namespace MilaLio.Forms
 		}
 		
 		//スタートが指定文字列かどうか
-		protected bool Substring(string s, string taget)
+		protected bool Substring(string s, string target)
 		{
 			if (string.IsNullOrEmpty(s)) return false;
-			return s.Substring(0,1)==taget;
+			return s.Substring(0,1)==target;
 		}
 		
 		//データ検索用の条件作成
@@ -551,9 +551,9 @@ namespace MilaLio.Forms
 			string specit= bEscape ? "%":"";
 
 			string strWideChars="＆,％,＊,！,｜,＜,＞,＝,ｎｕｌｌ";
-			string[] sip=strWideChars.Split(',');
+			string[] wide=strWideChars.Split(',');
 			string strNarrowChars="&,%,*,!,|,<,>,=,null";
-			string[] cop=strNarrowChars.Split( ',');
+			string[] narrow=strNarrowChars.Split( ',');
 			
 			for (int i = 0; i < ComboCount; i++) {
 				if (!string.IsNullOrEmpty(bc[i].Text)) {
@@ -562,24 +562,24 @@ namespace MilaLio.Forms
 					myType=gdTbl.Columns[lb[i].Text].DataType;
 					// -----------------------------------
 					string startit=bc[i].Text.Trim();
-					for(int x=0;x < sip.Length;x++)
-						startit=startit.Replace(sip[x],cop[x]);
-					string startitNroow=Strings.StrConv(startit,VbStrConv.Narrow,0);
+					for(int x=0;x < wide.Length;x++)
+						startit=startit.Replace(wide[x],narrow[x]);
+					string startitNarrow=Strings.StrConv(startit,VbStrConv.Narrow,0);
 					string startitWide=Strings.StrConv(startit,VbStrConv.Wide,0);
-					for( int x=0;x < sip.Length;x++)
-						startitWide=startitWide.Replace(sip[x],cop[x]);
+					for( int x=0;x < wide.Length;x++)
+						startitWide=startitWide.Replace(wide[x],narrow[x]);
 					
 					string[] tmp;
 					if(myType.Name=="String" || myType.Name=="Object"){
-						if (startit==startitNroow)
+						if (startit==startitNarrow)
 							tmp=(startit+delimiterChars[0]+startitWide).Split(delimiterChars) ;
 						else
-							tmp=(startit+delimiterChars[0]+startitNroow).Split(delimiterChars) ;
+							tmp=(startit+delimiterChars[0]+startitNarrow).Split(delimiterChars) ;
 					}else{
 						tmp=startit.Split(delimiterChars) ;
 					}
 					
-					string stnurrow="";
+					string term="";
 					string[] Stvalue;
 					DateTime stT ,endT;
 					string[] Stdate;
@@ -622,23 +622,23 @@ namespace MilaLio.Forms
 						str= " ( ";
 						foreach(string sts in tmp){
 							if(!string.IsNullOrEmpty(sts)){
-								stnurrow=sts.Trim();
-								if(stnurrow.ToLower()=="null"){
+								term=sts.Trim();
+								if(term.ToLower()=="null"){
 									str +=  strMiddle + string.Format(" [{0}] is null ",lb[i].Text);
-								}else if(stnurrow.ToLower()=="!null"){
+								}else if(term.ToLower()=="!null"){
 									str +=  strMiddle + string.Format(" [{0}] is not null ",lb[i].Text);
-								}else if(Substring(stnurrow,"=")){
-									str +=  strMiddle+ string.Format(" [{0}] = '{1}' ",lb[i].Text,stnurrow.Substring(1));
-								}else if(Substring(stnurrow,"!")){
-									str +=  strMiddle+ string.Format(" [{0}] not like '{1}{2}%'",lb[i].Text,specit,stnurrow.Substring(1));
-								}else if(Substring(stnurrow,"%")){
-									str +=  strMiddle+ string.Format(" [{0}] like '{1}{2}%'",lb[i].Text,specit,stnurrow);
+								}else if(Substring(term,"=")){
+									str +=  strMiddle+ string.Format(" [{0}] = '{1}' ",lb[i].Text,term.Substring(1));
+								}else if(Substring(term,"!")){
+									str +=  strMiddle+ string.Format(" [{0}] not like '{1}{2}%'",lb[i].Text,specit,term.Substring(1));
+								}else if(Substring(term,"%")){
+									str +=  strMiddle+ string.Format(" [{0}] like '{1}{2}%'",lb[i].Text,specit,term);
 								}else{
-									str +=  strMiddle+ string.Format(" [{0}] like '{1}{2}%'",lb[i].Text,specit,stnurrow);
+									str +=  strMiddle+ string.Format(" [{0}] like '{1}{2}%'",lb[i].Text,specit,term);
 								}
 								if(Substring(startit,"&")){
 									strMiddle = " and ";
-								}else if(Substring(stnurrow,"!" )){
+								}else if(Substring(term,"!" )){
 									strMiddle = " and ";
 								}else{
 									strMiddle = " or ";
@@ -652,36 +652,36 @@ namespace MilaLio.Forms
 						str= " ( ";
 						foreach(string sts in tmp){
 							if(!string.IsNullOrEmpty(sts)){
-								stnurrow=sts.Trim();
-								string chk=stnurrow.ToLower();
+								term=sts.Trim();
+								string chk=term.ToLower();
 								if(chk=="null"){
 									str +=  strMiddle + string.Format(" [{0}] is null ",lb[i].Text);
 								}else if(chk=="!null"){
 									str +=  strMiddle + string.Format(" [{0}] is not null ",lb[i].Text);
-								}else if(Substring(stnurrow,"!")){
-									Stvalue=stnurrow.Substring(1).Split('~');
+								}else if(Substring(term,"!")){
+									Stvalue=term.Substring(1).Split('~');
 									if(Stvalue.Length>1 ){
 										str +=  strMiddle + string.Format(" [{0}] < {1} or  [{0}] > {2} "
 										                      ,lb[i].Text,Tool.atoi(Stvalue[0]),Tool.atoi(Stvalue[1]));
 									}else{
 										str +=  strMiddle + string.Format(" [{0}] <> {1} "
-										                                  ,lb[i].Text,Tool.atoi(stnurrow.Substring(1)));
+										                                  ,lb[i].Text,Tool.atoi(term.Substring(1)));
 									}
-								}else if(Substring(stnurrow,">")){
-									str +=  strMiddle + string.Format(" [{0}] > {1} ",lb[i].Text,Tool.atoi(stnurrow.Substring(1)));
-								}else if(Substring(stnurrow,"<")){
-									str +=  strMiddle + string.Format(" [{0}] < {1} ",lb[i].Text,Tool.atoi(stnurrow.Substring(1)));
-								}else if(Tool.IsNumeric(stnurrow)){
-									str +=  strMiddle + string.Format(" [{0}] = {1} ",lb[i].Text,stnurrow);
+								}else if(Substring(term,">")){
+									str +=  strMiddle + string.Format(" [{0}] > {1} ",lb[i].Text,Tool.atoi(term.Substring(1)));
+								}else if(Substring(term,"<")){
+									str +=  strMiddle + string.Format(" [{0}] < {1} ",lb[i].Text,Tool.atoi(term.Substring(1)));
+								}else if(Tool.IsNumeric(term)){
+									str +=  strMiddle + string.Format(" [{0}] = {1} ",lb[i].Text,term);
 								}else{
-									if(Substring(stnurrow,"%")) stnurrow=stnurrow.Substring(1);
-									if(Substring(stnurrow,"=")) stnurrow=stnurrow.Substring(1);
-									Stvalue=stnurrow.Split('~');
+									if(Substring(term,"%")) term=term.Substring(1);
+									if(Substring(term,"=")) term=term.Substring(1);
+									Stvalue=term.Split('~');
 									if(Stvalue.Length>1 ){
 										str +=  strMiddle + string.Format(" [{0}] >= {1} and  [{0}] <= {2} "
 										                      ,lb[i].Text,Tool.atoi(Stvalue[0]),Tool.atoi(Stvalue[1]));
 									}else{
-										str +=  strMiddle + string.Format(" [{0}] = '{1}' ",lb[i].Text,Tool.atoi(stnurrow));
+										str +=  strMiddle + string.Format(" [{0}] = '{1}' ",lb[i].Text,Tool.atoi(term));
 									}
 								}
 								strMiddle = " or ";
@@ -1050,7 +1050,7 @@ namespace MilaLio.Forms
 
 		
 		
-		#region  EventDalegate
+		#region  EventDelegate
 		// 再帰用のフラグ定数
 		const BindingFlags All = BindingFlags.Public
 			| BindingFlags.NonPublic
