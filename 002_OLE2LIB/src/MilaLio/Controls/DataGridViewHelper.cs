@@ -536,20 +536,20 @@ namespace MilaLio.Controls
                 tsmi_ExcelExp11
             });
 
-            ToolStripMenuItem tsmi_CellWrap = new ToolStripMenuItem(strMenuTitle[3]);
-            tsmi_CellWrap.Name = strMenuTitle[3];
-            tsmi_CellWrap.Image = this.imageList0.Images[23];
-            tsmi_CellWrap.Tag = dataGridView;
+            ToolStripMenuItem tsmi_CellFormat = new ToolStripMenuItem(strMenuTitle[3]);
+            tsmi_CellFormat.Name = strMenuTitle[3];
+            tsmi_CellFormat.Image = this.imageList0.Images[23];
+            tsmi_CellFormat.Tag = dataGridView;
 
-            ToolStripMenuItem tsmi_CellFrozen3 = new ToolStripMenuItem(strSubMenuTitle5[0]);
-            tsmi_CellFrozen3.Tag = dataGridView;
-            tsmi_CellFrozen3.Name = strSubMenuTitle5[0];
-            tsmi_CellFrozen3.Click += new System.EventHandler(dataGridView_CellWrapMode_Click);
+            ToolStripMenuItem tsmi_CellWrapMode = new ToolStripMenuItem(strSubMenuTitle5[0]);
+            tsmi_CellWrapMode.Tag = dataGridView;
+            tsmi_CellWrapMode.Name = strSubMenuTitle5[0];
+            tsmi_CellWrapMode.Click += new System.EventHandler(dataGridView_CellWrapMode_Click);
 
-            ToolStripMenuItem tsmi_CellFrozen4 = new ToolStripMenuItem(strSubMenuTitle5[1]);
-            tsmi_CellFrozen4.Tag = dataGridView;
-            tsmi_CellFrozen4.Name = strSubMenuTitle5[1];
-            tsmi_CellFrozen4.Click += new System.EventHandler(dataGridView_CellSummary_Click);
+            ToolStripMenuItem tsmi_CellSummary = new ToolStripMenuItem(strSubMenuTitle5[1]);
+            tsmi_CellSummary.Tag = dataGridView;
+            tsmi_CellSummary.Name = strSubMenuTitle5[1];
+            tsmi_CellSummary.Click += new System.EventHandler(dataGridView_CellSummary_Click);
 
             ToolStripMenuItem tsmi_CellFrozen1 = new ToolStripMenuItem(strSubMenuTitle5[2]);
             tsmi_CellFrozen1.Tag = dataGridView;
@@ -566,10 +566,10 @@ namespace MilaLio.Controls
             tsmi_CellFrozen5.Name = strSubMenuTitle5[4];
             tsmi_CellFrozen5.Click += new System.EventHandler(dataGridView_CellRowColumnsFrozen_Click);
 
-            ToolStripMenuItem tsmi_CellFrozen6 = new ToolStripMenuItem(strSubMenuTitle5[6]);
-            tsmi_CellFrozen6.Tag = dataGridView;
-            tsmi_CellFrozen6.Name = strSubMenuTitle5[6];
-            tsmi_CellFrozen6.Click += new System.EventHandler(dataGridView_DateFmt_Click);
+            ToolStripMenuItem tsmi_DateFmt = new ToolStripMenuItem(strSubMenuTitle5[6]);
+            tsmi_DateFmt.Tag = dataGridView;
+            tsmi_DateFmt.Name = strSubMenuTitle5[6];
+            tsmi_DateFmt.Click += new System.EventHandler(dataGridView_DateFmt_Click);
 
             ToolStripMenuItem tsmi_ColumnRight = new ToolStripMenuItem(strSubMenuTitle5[5]);
             tsmi_ColumnRight.Tag = dataGridView;
@@ -591,14 +591,14 @@ namespace MilaLio.Controls
             tsmi_FilterData.Name = strSubMenuTitle5[9];
             tsmi_FilterData.Click += new System.EventHandler(dataGridView_FilterData_Click);
 
-            tsmi_CellWrap.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            tsmi_CellFormat.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
                 tsmi_CellFrozen1,
                 tsmi_CellFrozen2,
                 tsmi_CellFrozen5,
                 new System.Windows.Forms.ToolStripSeparator(),
-                tsmi_CellFrozen3,
-                tsmi_CellFrozen4,
-                tsmi_CellFrozen6,
+                tsmi_CellWrapMode,
+                tsmi_CellSummary,
+                tsmi_DateFmt,
                 tsmi_ColumnRight,
                 tsmi_ColumnHeaderText,
                 new System.Windows.Forms.ToolStripSeparator(),
@@ -711,47 +711,47 @@ namespace MilaLio.Controls
                 tsmi_ColumnsMode9,
             });
 
-            ToolStripMenuItem tsmi_ColumnsDoubleMode = new ToolStripMenuItem(strMenuTitle[5]);
-            tsmi_ColumnsDoubleMode.Name = strMenuTitle[5];
-            tsmi_ColumnsDoubleMode.Image = this.imageList0.Images[7];
-            tsmi_ColumnsDoubleMode.Tag = dataGridView;
+            ToolStripMenuItem tsmi_RowsMode = new ToolStripMenuItem(strMenuTitle[5]);
+            tsmi_RowsMode.Name = strMenuTitle[5];
+            tsmi_RowsMode.Image = this.imageList0.Images[7];
+            tsmi_RowsMode.Tag = dataGridView;
 
-            ToolStripMenuItem tsmi_ColumnsDoubleMode1 = new ToolStripMenuItem(strSubMenuTitle2[0]);
-            tsmi_ColumnsDoubleMode1.Name = strSubMenuTitle2[0];
-            tsmi_ColumnsDoubleMode1.Click += new System.EventHandler(dataGridView_RowsMode_None_Click);
+            ToolStripMenuItem tsmi_RowsMode1 = new ToolStripMenuItem(strSubMenuTitle2[0]);
+            tsmi_RowsMode1.Name = strSubMenuTitle2[0];
+            tsmi_RowsMode1.Click += new System.EventHandler(dataGridView_RowsMode_None_Click);
 
-            ToolStripMenuItem tsmi_ColumnsDoubleMode2 = new ToolStripMenuItem(strSubMenuTitle2[1]);
-            tsmi_ColumnsDoubleMode2.Name = strSubMenuTitle2[1];
-            tsmi_ColumnsDoubleMode2.Click += new System.EventHandler(dataGridView_RowsMode_AllCells_Click);
+            ToolStripMenuItem tsmi_RowsMode2 = new ToolStripMenuItem(strSubMenuTitle2[1]);
+            tsmi_RowsMode2.Name = strSubMenuTitle2[1];
+            tsmi_RowsMode2.Click += new System.EventHandler(dataGridView_RowsMode_AllCells_Click);
 
-            ToolStripMenuItem tsmi_ColumnsDoubleMode3 = new ToolStripMenuItem(strSubMenuTitle2[2]);
-            tsmi_ColumnsDoubleMode3.Name = strSubMenuTitle2[2];
-            tsmi_ColumnsDoubleMode3.Click += new System.EventHandler(dataGridView_RowsMode_AllCellsExceptHeaders_Click);
+            ToolStripMenuItem tsmi_RowsMode3 = new ToolStripMenuItem(strSubMenuTitle2[2]);
+            tsmi_RowsMode3.Name = strSubMenuTitle2[2];
+            tsmi_RowsMode3.Click += new System.EventHandler(dataGridView_RowsMode_AllCellsExceptHeaders_Click);
 
-            ToolStripMenuItem tsmi_ColumnsDoubleMode4 = new ToolStripMenuItem(strSubMenuTitle2[3]);
-            tsmi_ColumnsDoubleMode4.Name = strSubMenuTitle2[3];
-            tsmi_ColumnsDoubleMode4.Click += new System.EventHandler(dataGridView_RowsMode_AllHeaders_Click);
+            ToolStripMenuItem tsmi_RowsMode4 = new ToolStripMenuItem(strSubMenuTitle2[3]);
+            tsmi_RowsMode4.Name = strSubMenuTitle2[3];
+            tsmi_RowsMode4.Click += new System.EventHandler(dataGridView_RowsMode_AllHeaders_Click);
 
-            ToolStripMenuItem tsmi_ColumnsDoubleMode5 = new ToolStripMenuItem(strSubMenuTitle2[4]);
-            tsmi_ColumnsDoubleMode5.Name = strSubMenuTitle2[4];
-            tsmi_ColumnsDoubleMode5.Click += new System.EventHandler(dataGridView_RowsMode_DisplayedCells_Click);
+            ToolStripMenuItem tsmi_RowsMode5 = new ToolStripMenuItem(strSubMenuTitle2[4]);
+            tsmi_RowsMode5.Name = strSubMenuTitle2[4];
+            tsmi_RowsMode5.Click += new System.EventHandler(dataGridView_RowsMode_DisplayedCells_Click);
 
-            ToolStripMenuItem tsmi_ColumnsDoubleMode6 = new ToolStripMenuItem(strSubMenuTitle2[5]);
-            tsmi_ColumnsDoubleMode6.Name = strSubMenuTitle2[5];
-            tsmi_ColumnsDoubleMode6.Click += new System.EventHandler(dataGridView_RowsMode_DisplayedCellsExceptHeaders_Click);
+            ToolStripMenuItem tsmi_RowsMode6 = new ToolStripMenuItem(strSubMenuTitle2[5]);
+            tsmi_RowsMode6.Name = strSubMenuTitle2[5];
+            tsmi_RowsMode6.Click += new System.EventHandler(dataGridView_RowsMode_DisplayedCellsExceptHeaders_Click);
 
-            ToolStripMenuItem tsmi_ColumnsDoubleMode7 = new ToolStripMenuItem(strSubMenuTitle2[6]);
-            tsmi_ColumnsDoubleMode7.Name = strSubMenuTitle2[6];
-            tsmi_ColumnsDoubleMode7.Click += new System.EventHandler(dataGridView_RowsMode_DisplayedHeaders_Click);
+            ToolStripMenuItem tsmi_RowsMode7 = new ToolStripMenuItem(strSubMenuTitle2[6]);
+            tsmi_RowsMode7.Name = strSubMenuTitle2[6];
+            tsmi_RowsMode7.Click += new System.EventHandler(dataGridView_RowsMode_DisplayedHeaders_Click);
 
-            tsmi_ColumnsDoubleMode.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-                tsmi_ColumnsDoubleMode1,
-                tsmi_ColumnsDoubleMode2,
-                tsmi_ColumnsDoubleMode3,
-                tsmi_ColumnsDoubleMode4,
-                tsmi_ColumnsDoubleMode5,
-                tsmi_ColumnsDoubleMode6,
-                tsmi_ColumnsDoubleMode7
+            tsmi_RowsMode.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+                tsmi_RowsMode1,
+                tsmi_RowsMode2,
+                tsmi_RowsMode3,
+                tsmi_RowsMode4,
+                tsmi_RowsMode5,
+                tsmi_RowsMode6,
+                tsmi_RowsMode7
             });
 
             // A grid with no menu gets a new one. A grid with an existing menu has these items
@@ -768,9 +768,9 @@ namespace MilaLio.Controls
                     tsmi_ExcelExp,
                     new System.Windows.Forms.ToolStripSeparator(),
                     tsmi_ColumnsMode,
-                    tsmi_ColumnsDoubleMode,
+                    tsmi_RowsMode,
                     new System.Windows.Forms.ToolStripSeparator(),
-                    tsmi_CellWrap,
+                    tsmi_CellFormat,
                     tsmi_SelectionMode
                 });
                 dataGridView.ContextMenuStrip = contextMenuStrip;
@@ -786,9 +786,9 @@ namespace MilaLio.Controls
                     tsmi_ExcelExp,
                     new System.Windows.Forms.ToolStripSeparator(),
                     tsmi_ColumnsMode,
-                    tsmi_ColumnsDoubleMode,
+                    tsmi_RowsMode,
                     new System.Windows.Forms.ToolStripSeparator(),
-                    tsmi_CellWrap,
+                    tsmi_CellFormat,
                     tsmi_SelectionMode
                 });
             }
@@ -891,9 +891,9 @@ namespace MilaLio.Controls
                     else if (tt.Name == "Byte[]")
                     {
                         byte[] data = (byte[])dataGridView[colIndex, rowIndex].Value;
-                        // The bytes are decoded with code page 932 only to test whether they yield
-                        // any text. An empty array hides the copy item.
-                        string text = System.Text.Encoding.GetEncoding(932).GetString(data);
+                        // The bytes are decoded as Shift_JIS only to test whether they yield any
+                        // text. An empty array hides the copy item.
+                        string text = Tool.sjisEnc.GetString(data);
                         if (text.Length > 0)
                         {
                             topMenu.Visible = true;
@@ -934,19 +934,19 @@ namespace MilaLio.Controls
                         (dataGridView.Rows[rowIndex].Frozen));
                     toolStripMenuItemChecked(topMenu3.DropDownItems[strSubMenuTitle5[4]],
                         (dataGridView.Rows[rowIndex].Frozen && dataGridView.Columns[colIndex].Frozen));
-                    var tsmi_CellFrozen6 = topMenu3.DropDownItems[strSubMenuTitle5[6]] as ToolStripMenuItem;
-                    if (tsmi_CellFrozen6 != null)
+                    var tsmi_DateFmt = topMenu3.DropDownItems[strSubMenuTitle5[6]] as ToolStripMenuItem;
+                    if (tsmi_DateFmt != null)
                     {
                         if (tt.Name == "DateTime")
                         {
-                            tsmi_CellFrozen6.Visible = true;
+                            tsmi_DateFmt.Visible = true;
                             // "G" is the general date/time pattern. The detail item is checked
                             // when the column already uses it, so clicking it again reverts.
-                            tsmi_CellFrozen6.Checked = (dataGridView.Columns[colIndex].DefaultCellStyle.Format == "G");
+                            tsmi_DateFmt.Checked = (dataGridView.Columns[colIndex].DefaultCellStyle.Format == "G");
                         }
                         else
                         {
-                            tsmi_CellFrozen6.Visible = false;
+                            tsmi_DateFmt.Visible = false;
                         }
                     }
                     var tsmi_ColumnRight = topMenu3.DropDownItems[strSubMenuTitle5[5]] as ToolStripMenuItem;
@@ -1094,7 +1094,6 @@ namespace MilaLio.Controls
             ToolStripMenuItem tsmi = sender as ToolStripMenuItem;
             // Only the clicked item's check mark is set. Its siblings are not touched, unlike the
             // single-argument overload.
-            var owner = tsmi.Owner;
             tsmi.Checked = Checked;
         }
         private System.Windows.Forms.Control toolStripMenuItemChecked(Object sender)
@@ -1116,8 +1115,7 @@ namespace MilaLio.Controls
             myMenu.Checked = true;
             // The grid is taken from the parent item's Tag. This is why sub-items created without
             // a Tag still reach their grid.
-            System.Windows.Forms.Control PlaceHolderGrid = (System.Windows.Forms.Control)menu.OwnerItem.Tag;
-            return PlaceHolderGrid;
+            return (System.Windows.Forms.Control)menu.OwnerItem.Tag;
         }
 
         private void dataGridView_ClipboardCopy1_Click(object sender, EventArgs e)
@@ -2019,7 +2017,7 @@ namespace MilaLio.Controls
                 Console.WriteLine(string.Format("SelectionChanged {0}, {1}", colIndex, rowIndex));
                 // The decision depends on the cell type, not the value type. Text and link cells
                 // copy their text, and image cells copy both the image and the bytes decoded as
-                // code page 932.
+                // Shift_JIS.
                 Type tt = dataGridView[colIndex, rowIndex].GetType();
                 if (tt.Name == "DataGridViewTextBoxCell" || tt.Name == "DataGridViewLinkCell")
                 {
@@ -2030,7 +2028,7 @@ namespace MilaLio.Controls
                 else if (tt.Name == "DataGridViewImageCell")
                 {
                     byte[] data = (byte[])dataGridView[colIndex, rowIndex].Value;
-                    string text = System.Text.Encoding.GetEncoding(932).GetString(data);
+                    string text = Tool.sjisEnc.GetString(data);
                     Bitmap ret = new Bitmap(new System.IO.MemoryStream(data));
 
                     Clipboard.Clear();
@@ -2286,7 +2284,6 @@ namespace MilaLio.Controls
         public void dataGridMiddleAutoRight(DataGridView dataGridView)
         {
             int colcount = dataGridView.ColumnCount;
-            int rowcount = dataGridView.RowCount;
             for (int ii = 0; ii < colcount; ii++)
             {
                 Type tt = dataGridView.Columns[ii].GetType();
@@ -2313,13 +2310,13 @@ namespace MilaLio.Controls
             try
             {
                 using (new Stdlib.CCursor(thisOwner))
-                using (System.IO.StreamWriter objStreamRead = new System.IO.StreamWriter(FileName, false, Stdlib.Tool.sjisEnc))
+                using (System.IO.StreamWriter objStreamWrite = new System.IO.StreamWriter(FileName, false, Stdlib.Tool.sjisEnc))
                 {
                     int colMax = dataGridView.ColumnCount;
-                    int colMmax = colMax - 1;
-                    while (colMmax > 0 && !dataGridView.Columns[colMmax].Visible)
+                    int colLast = colMax - 1;
+                    while (colLast > 0 && !dataGridView.Columns[colLast].Visible)
                     {
-                        colMmax--;
+                        colLast--;
                     }
                     for (int kk = 0; kk < colMax; kk++)
                     {
@@ -2327,15 +2324,15 @@ namespace MilaLio.Controls
                         {
                             string strName = dataGridView.Columns[kk].HeaderText;
 
-                            objStreamRead.Write(strName);
-                            // colMmax is the index of the last visible column, which has no separator.
-                            if (colMmax > kk)
+                            objStreamWrite.Write(strName);
+                            // colLast is the index of the last visible column, which has no separator.
+                            if (colLast > kk)
                             {
-                                objStreamRead.Write(',');
+                                objStreamWrite.Write(',');
                             }
                         }
                     }
-                    objStreamRead.Write("\r\n");
+                    objStreamWrite.Write("\r\n");
                     foreach (DataGridViewRow row in dataGridView.Rows)
                     {
                         if (!row.IsNewRow)
@@ -2346,17 +2343,17 @@ namespace MilaLio.Controls
                                 {
                                     string strVal = row.Cells[kk].Value.ToString();
 
-                                    objStreamRead.Write(strVal);
-                                    if (colMmax > kk)
+                                    objStreamWrite.Write(strVal);
+                                    if (colLast > kk)
                                     {
-                                        objStreamRead.Write(',');
+                                        objStreamWrite.Write(',');
                                     }
                                 }
                             }
-                            objStreamRead.Write("\r\n");
+                            objStreamWrite.Write("\r\n");
                         }
                     }
-                    objStreamRead.Close();
+                    objStreamWrite.Close();
                 }
             }
             catch (System.Exception ex1)
@@ -2525,12 +2522,12 @@ namespace MilaLio.Controls
                 {
                     // The file is written with the encoding from Stdlib.Tool.sjisEnc, replacing
                     // any existing file.
-                    System.IO.StreamWriter objStreamRead = new System.IO.StreamWriter(FileName, false, Stdlib.Tool.sjisEnc);
+                    System.IO.StreamWriter objStreamWrite = new System.IO.StreamWriter(FileName, false, Stdlib.Tool.sjisEnc);
 
                     int colMax = 0;
                     int[] dispIndex = new int[dataGridView.ColumnCount];
                     int colIndex = 0;
-                    int colMano = 0;
+                    int colNo = 0;
                     string strVal = string.Empty;
 
                     for (int kk = 0; kk < dataGridView.ColumnCount; kk++)
@@ -2556,47 +2553,47 @@ namespace MilaLio.Controls
                             if (dataGridView.Columns[colIndex].Visible &&
                                 dataGridView.Columns[colIndex].ValueType != typeof(byte[]))
                             {
-                                colMano++;
+                                colNo++;
                                 strVal = dataGridView.Columns[colIndex].HeaderText;
                                 strVal = ToDoubleQuotation(strVal);
-                                objStreamRead.Write(strVal);
-                                if (colMax > colMano)
+                                objStreamWrite.Write(strVal);
+                                if (colMax > colNo)
                                 {
-                                    objStreamRead.Write(',');
+                                    objStreamWrite.Write(',');
                                 }
                             }
                         }
-                        objStreamRead.Write("\r\n");
+                        objStreamWrite.Write("\r\n");
                     }
                     foreach (DataGridViewRow row in dataGridView.Rows)
                     {
                         // The grid's new-row placeholder is not exported.
                         if (!row.IsNewRow)
                         {
-                            colMano = 0;
+                            colNo = 0;
                             for (int kk = 0; kk < dispIndex.Length; kk++)
                             {
                                 colIndex = dispIndex[kk];
                                 if (dataGridView.Columns[colIndex].Visible &&
                                     dataGridView.Columns[colIndex].ValueType != typeof(byte[]))
                                 {
-                                    colMano++;
+                                    colNo++;
                                     strVal = row.Cells[colIndex].Value.ToString();
                                     // Every field is quoted, whether or not IsDoubleQuotation
                                     // would require it.
                                     strVal = ToDoubleQuotation(strVal);
-                                    objStreamRead.Write(strVal);
-                                    if (colMax > colMano)
+                                    objStreamWrite.Write(strVal);
+                                    if (colMax > colNo)
                                     {
-                                        objStreamRead.Write(',');
+                                        objStreamWrite.Write(',');
                                     }
                                 }
                             }
-                            objStreamRead.Write("\r\n");
+                            objStreamWrite.Write("\r\n");
                         }
                     }
 
-                    objStreamRead.Close();
+                    objStreamWrite.Close();
                 }
             }
             catch (System.Exception ex1)
