@@ -171,12 +171,11 @@ namespace System.Windows.Forms
                 base.OnCellEnter(e);
                 return;
             }
-            DataGridView grdMaster = this;
             try
             {
 
                 // Only listed combo columns switch the IME on; all other cells turn it off.
-                if (IsComboBoxColumn(grdMaster.Columns[e.ColumnIndex].Name))
+                if (IsComboBoxColumn(this.Columns[e.ColumnIndex].Name))
                 {
                     this.ImeMode = System.Windows.Forms.ImeMode.Hiragana;
                 }
@@ -225,9 +224,7 @@ namespace System.Windows.Forms
 		/// <param name="e"></param>
         protected override void OnCellValidating(DataGridViewCellValidatingEventArgs e)
         {
-            DataGridView grdMaster = this;
-
-            Control validatingControl = grdMaster.EditingControl;
+            Control validatingControl = this.EditingControl;
             if (validatingControl == null)
             {
                 base.OnCellValidating(e);
@@ -237,11 +234,11 @@ namespace System.Windows.Forms
             try
             {
 
-                if (IsComboBoxColumn(grdMaster.Columns[e.ColumnIndex].Name) &&
-                    grdMaster.Columns[e.ColumnIndex] as DataGridViewComboBoxColumn != null)
+                if (IsComboBoxColumn(this.Columns[e.ColumnIndex].Name) &&
+                    this.Columns[e.ColumnIndex] as DataGridViewComboBoxColumn != null)
                 {
 
-                    DataGridViewComboBoxColumn combo = (DataGridViewComboBoxColumn)grdMaster.Columns[e.ColumnIndex];
+                    DataGridViewComboBoxColumn combo = (DataGridViewComboBoxColumn)this.Columns[e.ColumnIndex];
 
                     // The value is added before it is written back to the cell, because a combo
                     // cell rejects a value that is missing from its Items.
@@ -250,14 +247,14 @@ namespace System.Windows.Forms
                         combo.Items.Add(e.FormattedValue);
                     }
 
-                    grdMaster[e.ColumnIndex, e.RowIndex].Value = e.FormattedValue;
+                    this[e.ColumnIndex, e.RowIndex].Value = e.FormattedValue;
                 }
 
-                grdMaster.Rows[e.RowIndex].ErrorText = string.Empty;
+                this.Rows[e.RowIndex].ErrorText = string.Empty;
             }
             catch (Exception ee)
             {
-                grdMaster.Rows[e.RowIndex].ErrorText = ee.Message;
+                this.Rows[e.RowIndex].ErrorText = ee.Message;
                 // Cancelling keeps the focus in the cell until the value is valid, and the row
                 // shows the error text.
                 e.Cancel = true;
@@ -274,8 +271,7 @@ namespace System.Windows.Forms
 		{
 			if(e.Control as DataGridViewComboBoxEditingControl != null)
 			{
-				DataGridView grdMaster = this;
-				if(IsComboBoxColumn(grdMaster.CurrentCell.OwningColumn.Name))
+				if(IsComboBoxColumn(this.CurrentCell.OwningColumn.Name))
 				{					
 					DataGridViewComboBoxEditingControl cboEditingControl = (DataGridViewComboBoxEditingControl)e.Control;
 
@@ -346,7 +342,6 @@ namespace System.Windows.Forms
                     {
                         if (this.Columns[i].Visible)
                         {
-                            string strHeadText = this.Columns[i].Name;
                             // Both rows are read by grid column index i, which only lines up while
                             // grid columns follow the table's column order. Values are compared as
                             // text, so for example DBNull and "" compare equal.
@@ -430,7 +425,6 @@ namespace System.Windows.Forms
 
 			nTableIndex = index;
 			
-			m_dsCommit = dSet.Clone();
 			// The kept copy is a deep copy taken before binding, so it holds the values as loaded
 			// and later grid edits change only dSet; it is the baseline CheckEditRow(int) compares
 			// against.
