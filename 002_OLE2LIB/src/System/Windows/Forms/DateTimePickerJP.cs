@@ -31,8 +31,8 @@ namespace System.Windows.Forms {
         private void InitializeComponent() {
             SuspendLayout();
             this.MinDate = new System.DateTime(1950, 1, 1, 0, 0, 0, 0);
-            this.VisibleChanged += new EventHandler(DateTimePickerEx_VisibleChanged);
-            this.ValueChanged += new EventHandler(DateTimePickerEx_ValueChanged);
+            this.VisibleChanged += new EventHandler(DateTimePickerJP_VisibleChanged);
+            this.ValueChanged += new EventHandler(DateTimePickerJP_ValueChanged);
             ResumeLayout(false);
         }
         private void CustomFormatStyleDefault() {
@@ -57,7 +57,7 @@ namespace System.Windows.Forms {
         }
 
 
-        private void DateTimePickerEx_ValueChanged(object sender, System.EventArgs e)
+        private void DateTimePickerJP_ValueChanged(object sender, System.EventArgs e)
         {
             switch (p_style)
             {
@@ -74,7 +74,7 @@ namespace System.Windows.Forms {
             }
         }
 
-        private void DateTimePickerEx_VisibleChanged(object sender, System.EventArgs e)
+        private void DateTimePickerJP_VisibleChanged(object sender, System.EventArgs e)
         {
             switch (p_style)
             {

@@ -159,24 +159,24 @@ namespace System.Windows.Forms
         /// </summary>
         private void SetLocation()
         {
-            int first = this.textBox1.Size.Width;
-            int second = this.textBox1.Size.Height;
-            System.Console.WriteLine("{0} {1}", first, second);
+            int width = this.textBox1.Size.Width;
+            int height = this.textBox1.Size.Height;
+            System.Console.WriteLine("{0} {1}", width, height);
             if (this.p_Multiline)
             {
-                this.label1.Location = new Point((int)(first + 3), 4);
+                this.label1.Location = new Point(width + 3, 4);
                 this.textBox1.Location = new Point(0, 0);
-                this.button1.Location = new Point((int)(first + 3), 1);
-                this.textBox2.Location = new Point(0, (int)(second + 3));
-                this.button2.Location = new Point(first + 3, second + 4);
+                this.button1.Location = new Point(width + 3, 1);
+                this.textBox2.Location = new Point(0, height + 3);
+                this.button2.Location = new Point(width + 3, height + 4);
             }
             else
             {
-                this.label1.Location = new Point((int)(first + 3), 4);
+                this.label1.Location = new Point(width + 3, 4);
                 this.textBox1.Location = new Point(0, 0);
-                this.button1.Location = new Point((int)(first + 2), 1);
-                this.textBox2.Location = new Point((int)(this.button1.Location.X + this.button1.Size.Width + 2), 0);
-                this.button2.Location = new Point((int)(this.textBox2.Location.X + this.textBox2.Size.Width + 2), 1);
+                this.button1.Location = new Point(width + 2, 1);
+                this.textBox2.Location = new Point(this.button1.Location.X + this.button1.Size.Width + 2, 0);
+                this.button2.Location = new Point(this.textBox2.Location.X + this.textBox2.Size.Width + 2, 1);
             }
         }
         /// <summary>
@@ -187,8 +187,8 @@ namespace System.Windows.Forms
         {
             InitializeComponent();
             if (this.DesignMode) return;
-            this.dateTimePicker1.Location = new Point(0, (int)(this.Height * 2));
-            this.dateTimePicker2.Location = new Point(0, (int)(this.Height * 2));
+            this.dateTimePicker1.Location = new Point(0, this.Height * 2);
+            this.dateTimePicker2.Location = new Point(0, this.Height * 2);
             this.dateTimePicker1.Size = new Size(0, 0);
             this.dateTimePicker2.Size = new Size(0, 0);
         }
@@ -248,8 +248,7 @@ namespace System.Windows.Forms
             {
                 if (this.p_format == ViewFormat.wareki)
                 {
-                    var date = DateTime.Today;
-                    Hnengo = date.ToString(this.DateFmt2[1], ci);
+                    Hnengo = DateTime.Today.ToString(this.DateFmt2[1], ci);
                 }
                 else
                 {
@@ -376,8 +375,7 @@ namespace System.Windows.Forms
             // that was typed.
             if (this.p_format == ViewFormat.wareki)
             {
-                var now = DateTime.Today;
-                Hnengo = now.ToString(this.DateFmt1[1], ci);
+                Hnengo = DateTime.Today.ToString(this.DateFmt1[1], ci);
             }
             else
             {
@@ -446,7 +444,7 @@ namespace System.Windows.Forms
         private void button2_Click(object sender, EventArgs e)
         {
             this.dateTimePicker2.Visible = true;
-            this.dateTimePicker2.Location = new Point((int)(this.textBox2.Location.X + 2), (int)(this.textBox2.Location.Y + 1));
+            this.dateTimePicker2.Location = new Point(this.textBox2.Location.X + 2, this.textBox2.Location.Y + 1);
             this.dateTimePicker2.Show();
             this.dateTimePicker2.BringToFront();
             MTSH2Nengo(this.textBox2.Text.ToUpper(), ActiveDate.Second);
