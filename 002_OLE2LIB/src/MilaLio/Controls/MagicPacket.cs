@@ -54,7 +54,7 @@ namespace MilaLio.Controls
 
 			// The long constructor writes the bytes back in the same order that ToUInt32 read
 			// them.
-			SendMagicPacket( new IPAddress( (long)broad) , physicalAddress );
+			SendMagicPacket( new IPAddress( broad ) , physicalAddress );
 		}
 
 		/// <summary>

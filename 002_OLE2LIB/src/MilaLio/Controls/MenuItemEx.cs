@@ -52,9 +52,9 @@ namespace MilaLio.Controls
             {
                 // Call once per grid: each call adds another item and another Opening handler to
                 // the same strip.
-                ContextMenuStrip mnuArray = dgv.ContextMenuStrip;
-                mnuArray.Items.AddRange(new ToolStripItem[] { menuItem });
-                mnuArray.Opening += new CancelEventHandler(contextMenuStrip1_Opening);
+                ContextMenuStrip menuStrip = dgv.ContextMenuStrip;
+                menuStrip.Items.AddRange(new ToolStripItem[] { menuItem });
+                menuStrip.Opening += new CancelEventHandler(contextMenuStrip1_Opening);
             }
         }
 
@@ -91,13 +91,13 @@ namespace MilaLio.Controls
             if (srcdgv != null)
             {
                 Assembly assObject = Assembly.GetExecutingAssembly();
-                if (assObject == (Assembly)null)
+                if (assObject == null)
                 {
                     errinfo.MsgShow(mp.fOwner, "アプリケーションファイルが見つかりません。");
                     return;
                 }
                 Type typeObject = Tool.LoadClass(mp.fOwner, UseDBAccess, strClass);
-                if (typeObject == (Type)null)
+                if (typeObject == null)
                 {
                     errinfo.MsgShow(mp.fOwner, "Classの読み込みに失敗しました。");
                     return;
@@ -109,7 +109,7 @@ namespace MilaLio.Controls
                 // The lookup is by name only, so an overloaded method makes GetMethod throw
                 // AmbiguousMatchException.
                 MethodInfo methodInfo = typeObject.GetMethod("Swap_Rows_and_Columns");
-                if (methodInfo == (MethodInfo)null)
+                if (methodInfo == null)
                 {
                     errinfo.MsgShow(mp.fOwner, "メソッドの読み込みに失敗しました。");
                     return;
